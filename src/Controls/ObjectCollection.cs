@@ -1,0 +1,11 @@
+using System.Collections.ObjectModel;
+
+namespace JalvoTo.Controls
+{
+    /// <summary>
+    /// Non-generic subclass, so XAML can name the type; items are untyped.
+    /// </summary>
+    public class ObjectCollection : ObservableCollection<object>
+    {
+    }
+}

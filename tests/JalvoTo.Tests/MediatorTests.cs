@@ -2,6 +2,9 @@ using System.Collections.Generic;
 using JalvoTo.Common.Mediator;
 using Xunit;
 
+// The settings folder and the licence provider's cache are static, so tests run one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace JalvoTo.Tests
 {
     public class MediatorTests

@@ -1,0 +1,54 @@
+using System.ComponentModel;
+using System.IO;
+using System.Xml.Serialization;
+
+namespace JalvoTo.Models
+{
+    /// <summary>
+    /// The stored settings. Setters raise nothing; callers raise OnPropertyChanged when bindings
+    /// must see a change.
+    /// </summary>
+    public class ApplicationSettings : INotifyPropertyChanged
+    {
+        public event PropertyChangedEventHandler PropertyChanged;
+
+        public string SaveFolder { get; set; }
+
+        /// <summary>
+        /// The last saved file, as the full path the save dialog gave.
+        /// </summary>
+        public string LastFile { get; set; }
+
+        [XmlIgnore]
+        public string FullLastFilePath => Path.Combine(SaveFolder, LastFile);
+
+        public bool IsFirstRun { get; set; } = true;
+
+        public string Email { get; set; }
+
+        public bool HasDismissedLicenseExpiryMessage { get; set; }
+
+        public bool IsBroadcastEnabled { get; set; }
+
+        /// <summary>
+        /// Minutes between broadcasts; zero or less means every 2 minutes.
+        /// </summary>
+        public int BroadcastIntervalPeriod { get; set; }
+
+        public string UserPassphrase { get; set; }
+
+        /// <summary>
+        /// The RPM of the second set of fuel system results.
+        /// </summary>
+        public double CustomRpm { get; set; } = 9000;
+
+        public string LicenseServerUrl { get; set; } = "http://localhost:8731/";
+
+        public string UpdateFeedUrl { get; set; } = "http://localhost:8732/updates/";
+
+        public void OnPropertyChanged(string propertyName)
+        {
+            PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
+        }
+    }
+}

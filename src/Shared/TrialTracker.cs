@@ -25,7 +25,7 @@ namespace JalvoTo.Shared
 		/// of the tracker.
 		/// </summary>
 		internal int ClockTamperState = -1;
-		private static DateTime EmptyDate;
+		private static DateTime EmptyDate = DateTime.FromFileTime(0);
 
 		internal ITrialStorage Storage;					// The license that the serialized data belongs to.
 		#endregion

@@ -24,8 +24,8 @@ namespace JalvoTo.Commands
         public void Execute(object parameter)
         {
             // A new view comes from the factory on each open.
-            var window = new PopupWindow(_viewFactory(), JalvoTo.Resources.Resources.About, 
-                false, null, JalvoTo.Resources.Resources.OK, null);
+            var window = new PopupWindow(_viewFactory(), Properties.Resources.About, 
+                false, null, Properties.Resources.OK, null);
 
             var dialogResult = this._windowService.ShowDialog(window);
         }

@@ -32,8 +32,8 @@ namespace JalvoTo.Commands
         {
             var model = _modelFactory();
             var viewModel = new AdjustNozzlesViewModel(model, _mediator);
-            var window = new PopupWindow(new AdjustNozzleWindow(viewModel), JalvoTo.Resources.Resources.AdjustNozzleOffsets,
-                true, viewModel.ApplyNozzleOffsetsCommand, JalvoTo.Resources.Resources.Apply, viewModel.ClearNozzleOffsetsCommand);
+            var window = new PopupWindow(new AdjustNozzleWindow(viewModel), Properties.Resources.AdjustNozzleOffsets,
+                true, viewModel.ApplyNozzleOffsetsCommand, Properties.Resources.Apply, viewModel.ClearNozzleOffsetsCommand);
             _mediator.RaiseEvent(FuelSystemPanelEventArgs.HideHidingPanelEvent);
 
             // Each session starts from a zero offset, so the dialog begins from no adjustment.

@@ -28,8 +28,8 @@ namespace JalvoTo.Commands
         {
             // The factory is called on every execute, so each open gets its own view model.
             var viewModel = new CompressionRatioCalculatorViewModel(_viewModelFactory());
-            var window = new PopupWindow(new CompressionRatioCalculator(viewModel), JalvoTo.Resources.Resources.CompressionRatioCalculator, 
-                false, null, JalvoTo.Resources.Resources.OK, null);
+            var window = new PopupWindow(new CompressionRatioCalculator(viewModel), Properties.Resources.CompressionRatioCalculator, 
+                false, null, Properties.Resources.OK, null);
 
             var dialogResult = this._windowService.ShowDialog(window);
             // Use is recorded after the dialog closes, whatever it returned.

@@ -32,8 +32,8 @@ namespace JalvoTo.Commands
         public void Execute(object parameter)
         {
             var viewModel = new FlowOffsetViewModel(_model);
-            var window = new PopupWindow(new FlowOffsetWindow(viewModel), JalvoTo.Resources.Resources.FlowMeterOffset,
-                true, null, JalvoTo.Resources.Resources.Save, null);
+            var window = new PopupWindow(new FlowOffsetWindow(viewModel), Properties.Resources.FlowMeterOffset,
+                true, null, Properties.Resources.Save, null);
 
             _mediator.RaiseEvent(FuelSystemPanelEventArgs.HideHidingPanelEvent);
             var dialogResult = this._windowService.ShowDialog(window);

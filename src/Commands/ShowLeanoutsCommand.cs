@@ -28,8 +28,8 @@ namespace JalvoTo.Commands
         {
             // The model comes from the factory on each open.
             var viewModel = new LeanoutsViewModel(_viewModelFactory(), _windowService);
-            var window = new PopupWindow(new LeanoutsView(viewModel), JalvoTo.Resources.Resources.Leanouts,
-                false, null, JalvoTo.Resources.Resources.OK, null);
+            var window = new PopupWindow(new LeanoutsView(viewModel), Properties.Resources.Leanouts,
+                false, null, Properties.Resources.OK, null);
 
             var dialogResult = this._windowService.ShowDialog(window);
             // Use is recorded on every close, whether OK was pressed or not.

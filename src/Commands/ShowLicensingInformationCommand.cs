@@ -29,8 +29,8 @@ namespace JalvoTo.Commands
         public void Execute(object parameter)
         {
             // Each open builds a fresh view from the factory.
-            var window = new PopupWindow(_viewFactory(), JalvoTo.Resources.Resources.LicensingInformation, 
-                false, null, JalvoTo.Resources.Resources.OK, null);
+            var window = new PopupWindow(_viewFactory(), Properties.Resources.LicensingInformation, 
+                false, null, Properties.Resources.OK, null);
 
             var dialogResult = this._windowService.ShowDialog(window);
         }

@@ -11,16 +11,16 @@ namespace JalvoTo.Controls
 		/// shows only what is bound to its own property.
 		/// </summary>
 		public static readonly DependencyProperty PBarProperty = DependencyProperty.Register("PBar",
-			typeof(double), typeof(PressureToggleTextComboControl), new PropertyMetadata(null));
+			typeof(double), typeof(PressureToggleTextComboControl), new PropertyMetadata(0d));
 
 		public static readonly DependencyProperty mmHgProperty = DependencyProperty.Register("mmHg",
-			typeof(double), typeof(PressureToggleTextComboControl), new PropertyMetadata(null));
+			typeof(double), typeof(PressureToggleTextComboControl), new PropertyMetadata(0d));
 
 		public static readonly DependencyProperty hPaProperty = DependencyProperty.Register("hPa",
-			typeof(double), typeof(PressureToggleTextComboControl), new PropertyMetadata(null));
+			typeof(double), typeof(PressureToggleTextComboControl), new PropertyMetadata(0d));
 
 		public static readonly DependencyProperty FeetProperty = DependencyProperty.Register("Feet",
-			typeof(double), typeof(PressureToggleTextComboControl), new PropertyMetadata(null));
+			typeof(double), typeof(PressureToggleTextComboControl), new PropertyMetadata(0d));
 
         /// <summary>
         /// Only this property has a change callback. It is the one that switches which input box is
@@ -31,7 +31,7 @@ namespace JalvoTo.Controls
             new FrameworkPropertyMetadata(null, OnSelectedItemChanged));
 
         public static readonly DependencyProperty IsReadOnlyProperty = DependencyProperty.Register("IsReadOnly",
-            typeof(bool), typeof(PressureToggleTextComboControl), new PropertyMetadata(null));
+            typeof(bool), typeof(PressureToggleTextComboControl), new PropertyMetadata(false));
 
         /// <summary>
         /// Leaves exactly one of the four boxes visible: Bar shows the first, mmHg the second, hPa

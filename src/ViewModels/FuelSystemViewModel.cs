@@ -350,13 +350,13 @@ namespace JalvoTo.ViewModels
 				// swapped.
 				if (IsDualSelected)
 				{
-					_mediator.RaiseEvent(new NozzleSelectionChangedEventArgs(NozzleSelectionType.Primary,
+					_mediator.RaiseEvent(new NozzleSelectionChangedEventArgs(NozzleSelectionType.Secondary,
 					                                                         0,
 					                                                         8));
 				}
 				else
 				{
-					_mediator.RaiseEvent(new NozzleSelectionChangedEventArgs(NozzleSelectionType.Primary,
+					_mediator.RaiseEvent(new NozzleSelectionChangedEventArgs(NozzleSelectionType.Secondary,
 					                                                         8,
 					                                                         0));
 				}

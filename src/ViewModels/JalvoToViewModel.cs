@@ -100,6 +100,8 @@ namespace JalvoTo.ViewModels
             CalculationViewModel = calculationViewModel;
 
             Calculation = model;
+            // The custom RPM is an application setting; files neither save nor load it.
+            Calculation.FuelSystem.CustomRpm = settings.Settings.CustomRpm;
 
             // Needs Calculation to be set first, because it reads
             // Calculation.FuelSystem.Injector.Count.

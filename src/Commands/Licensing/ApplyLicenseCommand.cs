@@ -6,7 +6,6 @@ using JalvoTo.ViewModels.Licensing;
 using JalvoTo.Services.License;
 using Caliburn.Micro;
 using JalvoTo.Models;
-using LinqToVisualTree;
 using JalvoTo.Service.Window;
 using Microsoft.AspNet.SignalR.Client;
 using JalvoTo.Utility;

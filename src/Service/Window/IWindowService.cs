@@ -21,7 +21,7 @@ namespace JalvoTo.Service.Window
         /// <summary>
         /// Returns the WPF result for the button set passed in.
         /// </summary>
-        MessageBoxResult ShowMessageBox(string title, string message, MessageBoxButton buttons);
+        MessageBoxResult ShowMessageBox(string title, string message, MessageBoxButton buttons = MessageBoxButton.OK);
 
         IFeatureTrackingService FeatureTrackingService { get; }
     }

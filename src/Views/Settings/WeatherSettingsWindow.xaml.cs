@@ -26,7 +26,7 @@ namespace JalvoTo.Views.Settings
         {
             if (DataContext is BaseViewModel viewModel)
             {
-                await viewModel.InitialiseAsync();
+                await viewModel.InitializeAsync();
             }
         }
 

@@ -83,7 +83,7 @@ namespace JalvoTo.ViewModels.Nozzles
             //lay out the nozzles
             if (count > 0)
             {
-                int columnCount = layout[0].Length;
+                int columnCount = int.Parse(layout[0]);
                 int rowCount = layout.Length;
 
                 ColumnCount = columnCount;

@@ -1,4 +1,0 @@
-using System.Windows;
-
-// Default styles of the custom controls come from Themes/Generic.xaml in this assembly.
-[assembly: ThemeInfo(ResourceDictionaryLocation.None, ResourceDictionaryLocation.SourceAssembly)]

@@ -1,4 +1,6 @@
 using System.Windows;
+using System.Windows.Data;
+using JalvoTo.ViewModels;
 
 namespace JalvoTo.Views
 {
@@ -16,5 +18,13 @@ namespace JalvoTo.Views
         /// Set to false by ShowLicensingOptionsCommand before it restarts the application.
         /// </summary>
         public bool ShowSaveDialog { get; set; }
+
+        /// <summary>
+        /// A nozzle raises no change notification, so an edited size starts the recalculation here.
+        /// </summary>
+        private void Nozzle_OnSourceUpdated(object sender, DataTransferEventArgs e)
+        {
+            var t = ((JalvoToViewModel)DataContext).Calculation.FuelSystem.CalculateAsync();
+        }
     }
 }

@@ -135,8 +135,12 @@ namespace JalvoTo.Calculator.Model
             get => Leanouts.Cast<Leanout>().ToArray();
             set
             {
-                Leanouts.Clear();
-                Leanouts.AddRange(value);
+                // Under the calculation's lock, so a running calculation never sees the list half filled.
+                lock (_lock)
+                {
+                    Leanouts.Clear();
+                    Leanouts.AddRange(value);
+                }
             }
         }
 

@@ -4,18 +4,12 @@ using JalvoTo.Enums;
 namespace JalvoTo.Common.Mediator.Events
 {
     /// <summary>
-    /// Raised once a valid licence has been loaded.
+    /// Raised once a valid licence has been loaded; nothing observes it yet.
     /// </summary>
     public class LicenseLoadedEventArgs : EventArgs
     {
         public LicenseLoadedEventArgs(LicenseType licenseType, int daysRemaining)
         {
-            LicenseType = licenseType;
-            DaysRemaining = daysRemaining;
         }
-
-        public LicenseType LicenseType { get; }
-
-        public int DaysRemaining { get; }
     }
 }

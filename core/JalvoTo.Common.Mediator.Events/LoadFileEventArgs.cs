@@ -12,8 +12,6 @@ namespace JalvoTo.Common.Mediator.Events
         {
             File = file;
             FileName = fileName;
-            IsNewFile = isNewFile;
-            IsDefaultFile = isDefaultFile;
         }
 
         public EvterexRacerModel File { get; }
@@ -22,9 +20,5 @@ namespace JalvoTo.Common.Mediator.Events
         /// Empty for a new blank file.
         /// </summary>
         public string FileName { get; }
-
-        public bool IsNewFile { get; }
-
-        public bool IsDefaultFile { get; }
     }
 }

@@ -1,5 +1,5 @@
-using System.ComponentModel;
 using System.IO;
+using JalvoTo.Calculator.Data;
 using System.Xml.Serialization;
 
 namespace JalvoTo.Models
@@ -8,10 +8,8 @@ namespace JalvoTo.Models
     /// The stored settings. Setters raise nothing; callers raise OnPropertyChanged when bindings
     /// must see a change.
     /// </summary>
-    public class ApplicationSettings : INotifyPropertyChanged
+    public class ApplicationSettings : BindableBase
     {
-        public event PropertyChangedEventHandler PropertyChanged;
-
         public string SaveFolder { get; set; }
 
         /// <summary>
@@ -45,10 +43,5 @@ namespace JalvoTo.Models
         public string LicenseServerUrl { get; set; } = "http://localhost:8731/";
 
         public string UpdateFeedUrl { get; set; } = "http://localhost:8732/updates/";
-
-        public void OnPropertyChanged(string propertyName)
-        {
-            PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
-        }
     }
 }

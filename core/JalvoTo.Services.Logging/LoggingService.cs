@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using JalvoTo.Models;
 using NLog;
 using NLog.Config;
 using NLog.Targets;
@@ -14,7 +15,7 @@ namespace JalvoTo.Services.Logging
         /// <summary>
         /// %AppData%\SnapOptima\Logs.
         /// </summary>
-        public static string LogFolder { get; } = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "SnapOptima", "Logs");
+        public static string LogFolder { get; } = Path.Combine(ApplicationSettingsModel.Folder, "Logs");
 
         public static Logger Logger { get; } = CreateLogger();
 

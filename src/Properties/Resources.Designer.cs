@@ -41,11 +41,9 @@ namespace JalvoTo.Properties
         public static string NoEmail => Get();
         public static string NoEmailErrorDetail => Get();
         public static string OK => Get();
-        public static string Register_MenuItem => Get();
         public static string Save => Get();
         public static string Saved_Alkyracer_Files___ark____ark => Get();
         public static string SaveFileCommand_CreateFileName_StringFormat_EvterexRacerSave => Get();
-        public static string STR_LICENSING_ACTIVATION_STATUS_EVALUATION_HAS_BEEN_ACTIVATED => Get();
         public static string STR_LICENSING_ACTIVATION_STATUS_RESPONSE_ERROR_SERVER => Get();
     }
 }

@@ -4,6 +4,7 @@ using System.Globalization;
 using System.IO;
 using System.Text;
 using JalvoTo.Enums;
+using JalvoTo.Models;
 
 namespace JalvoTo.Shared
 {
@@ -42,7 +43,7 @@ namespace JalvoTo.Shared
 
 		internal LicenseType Type => fields == null ? LicenseType.Evaluation : (LicenseType)Enum.Parse(typeof(LicenseType), fields[0]);
 
-		public string StorePath { get; set; } = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "SnapOptima");
+		public string StorePath { get; set; } = ApplicationSettingsModel.Folder;
 		public string StoreKey { get; set; } = "Licence";
 		public string ProductId { get; set; } = "SnapOptima";
 		public string ProductVersion { get; set; }

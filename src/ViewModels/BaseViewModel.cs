@@ -13,23 +13,19 @@ namespace JalvoTo.ViewModels
     /// </summary>
     public abstract class BaseViewModel : PropertyChangedBase
     {
-        private int _busyCount;
-
         /// <summary>
-        /// True while at least one LongRunningOperation is open.
+        /// The number of LongRunningOperations open on this view model.
         /// </summary>
-        public bool IsBusy => _busyCount > 0;
+        private int _busyCount;
 
         public void IncrementBusyCount()
         {
             _busyCount++;
-            NotifyOfPropertyChange(nameof(IsBusy));
         }
 
         public void DecrementBusyCount()
         {
             _busyCount--;
-            NotifyOfPropertyChange(nameof(IsBusy));
         }
 
         public new virtual void OnPropertyChanged(PropertyChangedEventArgs e)

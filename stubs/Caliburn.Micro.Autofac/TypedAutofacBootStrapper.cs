@@ -71,7 +71,7 @@ namespace Caliburn.Micro.Autofac
             Type viewModelType = viewModel.GetType();
             string viewName = viewModelType.Namespace.Replace("ViewModels", "Views") + "." + viewModelType.Name.Replace("ViewModel", "View");
             Type viewType = viewModelType.Assembly.GetType(viewName, true);
-            var view = (Window)(Container.ResolveOptional(viewType) ?? Activator.CreateInstance(viewType));
+            var view = (Window)Container.Resolve(viewType);
             view.DataContext = viewModel;
             Application.Current.MainWindow = view;
             view.Show();

@@ -64,7 +64,7 @@ namespace JalvoTo.ViewModels.Licensing
             }
         }
 
-        public new bool IsBusy
+        public bool IsBusy
         {
             get { return _isBusy; }
             set

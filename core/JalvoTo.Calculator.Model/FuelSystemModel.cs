@@ -290,6 +290,8 @@ namespace JalvoTo.Calculator.Model
             {
                 Calculate();
             }
+            // Calculate recalculated the weather too, so its subscribers refresh as well.
+            Root?.Weather?.OnCalculationUpdated();
             CalculationUpdated?.Invoke(this, new CalculationUpdatedEventArgs(CalculationProviderType.FuelSystem));
         });
 

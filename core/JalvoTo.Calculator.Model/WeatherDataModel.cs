@@ -85,8 +85,10 @@ namespace JalvoTo.Calculator.Model
         public Task CalculateAsync() => Task.Run(() =>
         {
             Update();
-            CalculationUpdated?.Invoke(this, new CalculationUpdatedEventArgs(CalculationProviderType.Weather));
+            OnCalculationUpdated();
         });
+
+        internal void OnCalculationUpdated() => CalculationUpdated?.Invoke(this, new CalculationUpdatedEventArgs(CalculationProviderType.Weather));
 
         /// <summary>
         /// Computes the results. A null input leaves the results that need it null, and the dew

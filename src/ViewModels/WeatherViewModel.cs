@@ -457,8 +457,7 @@ Plesae, verify the connection is stable."));
 				_model.Weather.RelativeHumidity = value;
 				OnPropertyChanged(new PropertyChangedEventArgs(@"TemperatureCelsiusError"));
 				OnPropertyChanged(new PropertyChangedEventArgs(@"TemperatureFahrenheitError"));
-				// The event uses the validation column name rather than the property name.
-				OnPropertyChanged(new PropertyChangedEventArgs(@"RelativeHumidityPercentage"));
+				OnPropertyChanged(new PropertyChangedEventArgs(@"RelativeHumidity"));
 			}
 		}
 
@@ -479,7 +478,7 @@ Plesae, verify the connection is stable."));
 				NotifyOfPropertyChange(() => hPa);
 				OnPropertyChanged(new PropertyChangedEventArgs(@"TemperatureCelsiusError"));
 				OnPropertyChanged(new PropertyChangedEventArgs(@"TemperatureFahrenheitError"));
-				OnPropertyChanged(new PropertyChangedEventArgs(@"PBarInMillibars"));
+				OnPropertyChanged(new PropertyChangedEventArgs(@"PBar"));
 			}
 		}
 
@@ -497,7 +496,7 @@ Plesae, verify the connection is stable."));
 				NotifyOfPropertyChange(() => hPa);
 				OnPropertyChanged(new PropertyChangedEventArgs(@"TemperatureCelsiusError"));
 				OnPropertyChanged(new PropertyChangedEventArgs(@"TemperatureFahrenheitError"));
-				OnPropertyChanged(new PropertyChangedEventArgs(@"PBarInMillimetersHg"));
+				OnPropertyChanged(new PropertyChangedEventArgs(@"mmHg"));
 			}
 		}
 		[WriteableProperty]
@@ -679,10 +678,7 @@ Plesae, verify the connection is stable."));
 						result = "Max range is 0°c - 54.44°c";
 					}
 					break;
-				// Column names like this one, PBarInMillibars and PBarInMillimetersHg differ from
-				// the property names. The setters raise these names so that the bound column is
-				// validated again.
-				case "RelativeHumidityPercentage":
+				case "RelativeHumidity":
 					if ((value.HasValue && (value.Value < 0 || value.Value > 100)) ||
 						(!value.HasValue && (RelativeHumidity < 0 || RelativeHumidity > 100)))
 					{
@@ -698,14 +694,14 @@ Plesae, verify the connection is stable."));
 					}
 					break;
 				// 23 inHg × 25.4 = 584.2 mmHg, the lower bound used here.
-				case "PBarInMillimetersHg":
+				case "mmHg":
 					if ((value.HasValue && (value.Value < 584.2 || value.Value > 838.1970)) ||
 						(!value.HasValue && (mmHg < 584.2 || mmHg > 838.1970)))
 					{
 						result = "Max range is 584.2 mmHg - 838.197 mmHg";
 					}
 					break;
-				case "PBarInMillibars":
+				case "PBar":
 					if ((value.HasValue && (value.Value < 23.0 || value.Value > 33.0)) ||
 						(!value.HasValue && (PBar < 23.0 || PBar > 33.0)))
 					{

@@ -31,6 +31,23 @@ namespace JalvoTo.Tests
             Assert.Equal(5720.9, high.DAlt.Value, 1);
         }
 
+        // 85 °F (29.444 °C) at 35 %: dew point 12.361 °C, as the weather panel shows after an edit.
+        [Fact]
+        public async Task FuelRecalculation_RaisesTheWeathersUpdateWithTheNewDewPoint()
+        {
+            var model = new EvterexRacerModel();
+            await model.Weather.CalculateAsync();
+            var raised = 0;
+            model.Weather.CalculationUpdated += (sender, e) => raised++;
+
+            model.Weather.Fahrenheit = 85;
+            model.Weather.RelativeHumidity = 35;
+            await model.FuelSystem.CalculateAsync();
+
+            Assert.Equal(1, raised);
+            Assert.Equal(12.361, model.Weather.DewPointCelsius, 3);
+        }
+
         [Fact]
         public void Units_RoundTrip()
         {

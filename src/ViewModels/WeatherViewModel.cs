@@ -185,7 +185,8 @@ namespace JalvoTo.ViewModels
 				var commStateMachine =
 					CommunicationStateMachineFactory.CreateInstance(eventArgs.SelectedType.Value,
 						TimeSpan.FromSeconds(Calculation.WeatherStationUpdatePeriod),
-						eventArgs.ComPort,
+						// No port name makes the factory detect the port automatically.
+						eventArgs.IsAutomaticDetection ? string.Empty : eventArgs.ComPort,
 						eventArgs.SourceFolder);
 				_weatherService.Error += WeatherCommunicationSource_Error;
 				_weatherService.Validating += WeatherCommunicationSource_Validating;

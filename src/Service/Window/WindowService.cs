@@ -56,7 +56,8 @@ namespace JalvoTo.Service.Window
 
         public System.Windows.Window GetMainApplicationWindow()
         {
-            return Application.Current.MainWindow;
+            // MainWindow may only be read on the UI thread; weather station errors ask from others.
+            return Application.Current.Dispatcher.Invoke(() => Application.Current.MainWindow);
         }
 
         public System.Windows.Window GetCurrentWindow()

@@ -12,10 +12,11 @@ namespace JalvoTo.Views.Settings
     {
         public WeatherSettingsWindow(WeatherSettingsViewModel viewModel)
         {
-            InitializeComponent();
-            DataContext = viewModel;
+            // Before InitializeComponent, so the buttons' bindings read the commands.
             SaveSettingsCommand = new DelegateCommand(SaveSettings);
             CancelSettingsCommand = new DelegateCommand(CancelSettings);
+            InitializeComponent();
+            DataContext = viewModel;
         }
 
         /// <summary>

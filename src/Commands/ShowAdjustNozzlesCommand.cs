@@ -40,9 +40,9 @@ namespace JalvoTo.Commands
             model.Calculation.FuelSystem.AdjustAllNozzlesOffset = 0;
             var dialogResult = _windowService.ShowDialog(window);
 
-            // This reads as (preview && !applied) || cancelled. Negating the offset and updating
-            // again backs out a previewed change.
-            if (viewModel.IsPreviewNozzleChange && !viewModel.IsAppliedChange || viewModel.IsCancelled)
+            // A previewed change that was not applied (a cancel) is backed out by negating the
+            // offset and updating again; an unpreviewed one was never added.
+            if (viewModel.IsPreviewNozzleChange && !viewModel.IsAppliedChange)
             {
                 model.Calculation.FuelSystem.AdjustAllNozzlesOffset *= -1;
                 model.Calculation.FuelSystem.UpdateNozzleOffsets();

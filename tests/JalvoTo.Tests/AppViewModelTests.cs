@@ -176,10 +176,16 @@ namespace JalvoTo.Tests
 
         // JalvoToViewModel's constructor checks the licence and ends the process without a valid
         // one, so the shell is made without it: the adjust screen reads only its Calculation,
-        // IsBusy and ForceNozzleUpdates. The back-out and apply rules after the dialog closes are
-        // in ShowAdjustNozzlesCommand.Execute, behind a PopupWindow.
-        [Fact]
-        public void AdjustNozzles_PreviewAddsOffsetOnce_ApplyAndCancelSetTheirFlags()
+        // IsBusy and ForceNozzleUpdates. The commands run in the order PopupWindow runs them: a
+        // Cancel runs ClearNozzleOffsetsCommand, and every close runs ApplyNozzleOffsetsCommand.
+        // The flags are what ShowAdjustNozzlesCommand.Execute reads after the dialog: a preview
+        // that was not applied is backed out, an unpreviewed Apply adds the offset and folds it.
+        [Theory]
+        [InlineData(true, false, true, 2)]   // Preview, then Apply: kept as previewed.
+        [InlineData(true, true, false, 2)]    // Preview, then Cancel: backed out.
+        [InlineData(false, true, false, 0)]  // Cancel without preview: nothing to do.
+        [InlineData(false, false, true, 0)]  // Apply without preview: added after the dialog.
+        public void AdjustNozzles_CancelAndApplyLeaveTheFlagsTheCommandReads(bool preview, bool cancel, bool applied, int offset)
         {
             var model = new EvterexRacerModel();
             var shell = (JalvoToViewModel)RuntimeHelpers.GetUninitializedObject(typeof(JalvoToViewModel));
@@ -189,18 +195,20 @@ namespace JalvoTo.Tests
             Assert.True(model.FuelSystem.UseAdjustAllNozzles);
 
             vm.AdjustAllNozzlesOffset = 2;
-            vm.PreviewNozzleChangesCommand.Execute(null);
-            vm.PreviewNozzleChangesCommand.Execute(null);
-            Assert.All(nozzles, n => Assert.Equal(2, n.Offset));
-            Assert.True(vm.IsPreviewNozzleChange);
-            Assert.False(vm.IsAppliedChange || vm.IsCancelled || vm.IsBusy || shell.IsBusy);
-
-            vm.ClearNozzleOffsetsCommand.Execute(null);
-            Assert.True(vm.IsCancelled);
-
+            if (preview)
+            {
+                vm.PreviewNozzleChangesCommand.Execute(null);
+                vm.PreviewNozzleChangesCommand.Execute(null);
+                Assert.False(vm.IsBusy || shell.IsBusy);
+            }
+            if (cancel)
+            {
+                vm.ClearNozzleOffsetsCommand.Execute(null);
+            }
             vm.ApplyNozzleOffsetsCommand.Execute(null);
-            Assert.True(vm.IsAppliedChange);
-            Assert.False(vm.IsPreviewNozzleChange || vm.IsCancelled);
+
+            Assert.Equal((preview, applied, cancel), (vm.IsPreviewNozzleChange, vm.IsAppliedChange, vm.IsCancelled));
+            Assert.All(nozzles, n => Assert.Equal(offset, n.Offset));
         }
 
         [Fact]

@@ -30,11 +30,12 @@ namespace JalvoTo.ViewModels.Tools
                 _viewModel.ForceNozzleUpdates();
             });
 
+            // The window runs this on every close, a Cancel included (after ClearNozzleOffsetsCommand),
+            // so a cancel stays a cancel, and a preview stays marked for ShowAdjustNozzlesCommand.
             ApplyNozzleOffsetsCommand = new AsyncCommand(parameter =>
             {
+                if (IsCancelled) return;
                 IsAppliedChange = true;
-                IsPreviewNozzleChange = false;
-                IsCancelled = false;
             });
 
             ClearNozzleOffsetsCommand = new AsyncCommand(parameter =>

@@ -2,6 +2,7 @@ using System.ComponentModel.Composition;
 using System.Windows.Input;
 using JalvoTo.Calculator.Model;
 using JalvoTo.Commands;
+using JalvoTo.Commands.Licensing;
 using JalvoTo.Common.Mediator;
 using JalvoTo.Common.Mediator.Events;
 using JalvoTo.Models;
@@ -17,12 +18,14 @@ namespace JalvoTo.ViewModels
         private readonly IWindowService _windowManager;
         private readonly IMediator _mediator;
         private readonly ICommand _showLicensingInformationCommand;
+        private readonly ICommand _showLicensingOptionsCommand;
         private readonly ICommand _showLeansoutsCommand;
         private readonly ICommand _saveFileCommand;
         private readonly ICommand _showAboutCommand;
         private readonly ICommand _showSettingsCommand;
         private readonly ICommand _showWeatherSettingsCommand;
         private readonly ICommand _chooseDefaultSaveFolderCommand;
+        private readonly ICommand _restoreFolderCommand;
         private readonly ICommand _showAdjustnozzlesCommand;
         private readonly ICommand _showFlowOffsetCommand;
         private readonly ICommand _checkUpdatesCommand;
@@ -35,11 +38,14 @@ namespace JalvoTo.ViewModels
 
         public MenuViewModel(NewFileCommand newFileCommand, LoadFileCommand loadFileCommand,
                              SaveFileCommand saveFileCommand,
+                             ChooseDefaultSaveFolderLocationCommand chooseDefaultSaveFolderCommand,
+                             RestoreFolderCommand restoreFolderCommand,
                              ShowSettingsCommand showSettingsCommand,
                              ShowWeatherSettingsCommand showWeatherSettingsCommand,
                              ShowAdjustNozzlesCommand showAdjustNozzlesCommand,
                              ShowFlowOffsetCommand showFlowOffsetCommand,
                              ShowLicensingInformationCommand showLicensingInformationCommand,
+                             ShowLicensingOptionsCommand showLicensingOptionsCommand,
                              ShowAboutCommand showAboutCommand,
                              CheckUpdatesCommand checkUpdatesCommand,
                              ViewLogFolderCommand viewLogFolderCommand,
@@ -54,11 +60,14 @@ namespace JalvoTo.ViewModels
             _newFileCommand = newFileCommand;
             _loadFileCommand = loadFileCommand;
             _saveFileCommand = saveFileCommand;
+            _chooseDefaultSaveFolderCommand = chooseDefaultSaveFolderCommand;
+            _restoreFolderCommand = restoreFolderCommand;
             _showSettingsCommand = showSettingsCommand;
             _showWeatherSettingsCommand = showWeatherSettingsCommand;
             _showAdjustnozzlesCommand = showAdjustNozzlesCommand;
             _showFlowOffsetCommand = showFlowOffsetCommand;
             _showLicensingInformationCommand = showLicensingInformationCommand;
+            _showLicensingOptionsCommand = showLicensingOptionsCommand;
             _showAboutCommand = showAboutCommand;
             _checkUpdatesCommand = checkUpdatesCommand;
             _viewLogFolderCommand = viewLogFolderCommand;
@@ -79,6 +88,11 @@ namespace JalvoTo.ViewModels
         public ICommand ShowLicensingInformationCommand
         {
             get { return _showLicensingInformationCommand; }
+        }
+
+        public ICommand ShowLicensingOptionsCommand
+        {
+            get { return _showLicensingOptionsCommand; }
         }
 
         public ICommand ShowLeansoutsCommand
@@ -109,6 +123,11 @@ namespace JalvoTo.ViewModels
         public ICommand ChooseDefaultSaveFolderCommand
         {
             get { return _chooseDefaultSaveFolderCommand; }
+        }
+
+        public ICommand RestoreFolderCommand
+        {
+            get { return _restoreFolderCommand; }
         }
 
         public ICommand ShowAdjustNozzlesCommand

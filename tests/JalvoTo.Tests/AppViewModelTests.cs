@@ -217,7 +217,7 @@ namespace JalvoTo.Tests
             var mediator = new Mediator();
             var model = new EvterexRacerModel();
             var properties = new FilePropertiesViewModel(model, mediator);
-            var menu = new MenuViewModel(null, null, null, null, null, null, null, null, null, null, null, null, model, null, mediator);
+            var menu = new MenuViewModel(null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, model, null, mediator);
             var injector = new InjectorNozzleEntryViewModel(model, mediator);
             var file = new EvterexRacerModel { Track = "Brainerd", TrackEvent = "Nationals", Comments = "hot", Version = 3, DateTime = new System.DateTime(2001, 1, 1) };
             file.FuelSystem.SetInjectorCount(4);

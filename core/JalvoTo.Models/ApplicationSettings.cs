@@ -43,5 +43,10 @@ namespace JalvoTo.Models
         public string LicenseServerUrl { get; set; } = "http://localhost:8731/";
 
         public string UpdateFeedUrl { get; set; } = "http://localhost:8732/updates/";
+
+        /// <summary>
+        /// Where the unhandled-exception window posts its error reports.
+        /// </summary>
+        public string ErrorReportUrl { get; set; } = "http://localhost:8733/api/logs";
     }
 }

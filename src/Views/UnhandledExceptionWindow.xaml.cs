@@ -22,6 +22,7 @@ namespace JalvoTo.Views
         {
             InitializeComponent();
             Email = settings.Settings.Email;
+            ErrorReportUrl = settings.Settings.ErrorReportUrl;
             ExceptionInfo = exception;
             // Bindings in the XAML resolve against this window's own Email, IsBusy and command
             // properties.
@@ -126,7 +127,7 @@ namespace JalvoTo.Views
             try
             {
                 //send result back to server
-                var request = WebRequest.Create("http://error-logs.example/api/logs");
+                var request = WebRequest.Create(ErrorReportUrl);
                 // The timeout is in milliseconds: 30000 is 30 seconds.
                 request.Timeout = 30000;
                 request.Method = "POST";
@@ -161,6 +162,7 @@ namespace JalvoTo.Views
         }
 
         public string Email { get; set; }
+        private string ErrorReportUrl { get; set; }
         private ResendableExceptionModel ExceptionInfo { get; set; }
     }
 }

@@ -22,12 +22,13 @@ namespace JalvoTo.Shared {
 		internal static byte[] ComputeHash(byte[][] data, uint algorithm) {
 			byte[] hash = null;
 			if (algorithm == 32772) {
-				var sha = SHA1.Create();
-				foreach (byte[] part in data) {
-					sha.TransformBlock(part, 0, part.Length, part, 0);
+				using (var sha = SHA1.Create()) {
+					foreach (byte[] part in data) {
+						sha.TransformBlock(part, 0, part.Length, part, 0);
+					}
+					sha.TransformFinalBlock(data[0], 0, 0);
+					hash = sha.Hash;
 				}
-				sha.TransformFinalBlock(data[0], 0, 0);
-				hash = sha.Hash;
 			} else {
 				Md5Hash md5 = new Md5Hash();
 				hash = new byte[16];
@@ -103,8 +104,9 @@ namespace JalvoTo.Shared {
 		}
 		internal static byte[] GenerateNonZeroBytes(int count) {
 			var bytes = new byte[count];
-			var rng = new RNGCryptoServiceProvider();
-			rng.GetNonZeroBytes(bytes);
+			using (var rng = new RNGCryptoServiceProvider()) {
+				rng.GetNonZeroBytes(bytes);
+			}
 			return bytes;
 		}
 		internal static int GetPayloadLength(byte[] key) {

@@ -40,7 +40,7 @@ namespace JalvoTo.Shared {
 		}
 		public override int Read(byte[] buffer, int offset, int count) {
 			int read = _inner.Read(buffer, offset, count);
-			for (int i = 0; i < count; i++) {
+			for (int i = 0; i < read; i++) {
 				buffer[offset+i] = (byte)~buffer[offset+i];
 			}
 			return read;
@@ -52,10 +52,11 @@ namespace JalvoTo.Shared {
 			_inner.SetLength(value);
 		}
 		public override void Write(byte[] buffer, int offset, int count) {
+			var inverted = new byte[count];
 			for (int i = 0; i < count; i++) {
-				buffer[offset+i] = (byte)~buffer[offset+i];
+				inverted[i] = (byte)~buffer[offset+i];
 			}
-			_inner.Write(buffer, offset, count);
+			_inner.Write(inverted, 0, count);
 		}
 	}
 }

@@ -152,5 +152,15 @@ namespace JalvoTo.Tests
             byte[] digits = Encoding.ASCII.GetBytes(string.Concat(Enumerable.Repeat("1234567890", 8)));
             Assert.Equal("57EDF4A22BE3C955AC49DA2E2107B67A", Convert.ToHexString(CryptoHelper.ComputeHash(new[] { digits.Take(70).ToArray(), digits.Skip(70).ToArray() }, 32771)));
         }
+
+        [Fact]
+        public void InvertingStreamInvertsWhatPassesAndLeavesTheCallersBufferAlone()
+        {
+            var inner = new MemoryStream();
+            byte[] buffer = { 1, 2, 3 };
+            new InvertingStream(inner).Write(buffer, 0, 3);
+            Assert.Equal(new byte[] { 1, 2, 3 }, buffer);
+            Assert.Equal(new byte[] { 254, 253, 252 }, inner.ToArray());
+        }
     }
 }

@@ -43,7 +43,7 @@ namespace JalvoTo.Commands
             // settings.
             while (true)
             {
-                var fbd = new FolderBrowserDialog {Description = "Choose Save Folder"};
+                using var fbd = new FolderBrowserDialog {Description = "Choose Save Folder"};
                 if (fbd.ShowDialog() != DialogResult.OK) break;
                 if (fbd.SelectedPath.UserHasAccess())
                 {
@@ -56,8 +56,9 @@ namespace JalvoTo.Commands
                     var settings = (ApplicationSettingsModel) parameter ?? _settings;
                     settings.Settings.SaveFolder = fbd.SelectedPath;
 
-                    // With no previous folder there is nothing to offer to copy.
-                    if (!string.IsNullOrEmpty(oldSaveFolder))
+                    // With no previous folder, or the same folder chosen again, there is nothing to
+                    // offer to copy.
+                    if (!string.IsNullOrEmpty(oldSaveFolder) && !string.Equals(Path.GetFullPath(oldSaveFolder), Path.GetFullPath(fbd.SelectedPath), StringComparison.OrdinalIgnoreCase))
                     {
                         MoveToNewFolder(oldSaveFolder, fbd.SelectedPath);
                     }
@@ -100,14 +101,20 @@ namespace JalvoTo.Commands
         //Copies all the alkyracer files over to the new folder, overwriting existing ones
         private bool DeleteThenCopyAllFiles(string fromSource, string toSource)
         {
-            // Nothing is deleted here. Returns false only from the access check; an exception from
-            // File.Copy escapes to the caller.
+            // Nothing is deleted here. Returns false from the access check or when a copy fails.
             if (!toSource.UserHasAccess() || !fromSource.UserHasAccess()) return false;
             var proFiles = Directory.GetFiles(fromSource).Where(x => Path.GetExtension(x) == ".ark");
             foreach (var file in proFiles)
             {
                 var destFile = Path.Combine(toSource, Path.GetFileName(file));
+                try
+                {
                     File.Copy(file, destFile, true);
+                }
+                catch (Exception ex) when (ex is IOException || ex is UnauthorizedAccessException)
+                {
+                    return false;
+                }
             }
 
             return true;

@@ -27,7 +27,7 @@ namespace JalvoTo.Commands
 
         public void Execute(object parameter)
         {
-            var fbd = new FolderBrowserDialog { Description = @"Choose Save Folder" };
+            using var fbd = new FolderBrowserDialog { Description = @"Choose Save Folder" };
             if (fbd.ShowDialog() == DialogResult.OK)
             {
                 var copyData = _windowService.ShowMessageBox("Would you like to copy files to your current save folder?", string.Format("Copy Files from:\n{0}", fbd.SelectedPath), MessageBoxButton.YesNo);
@@ -50,13 +50,20 @@ namespace JalvoTo.Commands
         private bool CopyFiles(string fromSource, string toSource)
         {
             // Only top-level files are copied, and the ordinal extension match skips names ending
-            // in ".ARK". Returns false only from the access check.
+            // in ".ARK". Returns false from the access check or when a copy fails.
             if (!toSource.UserHasAccess() || !fromSource.UserHasAccess()) return false;
             var proFiles = Directory.GetFiles(fromSource).Where(x => Path.GetExtension(x) == ".ark");
             foreach (var file in proFiles)
             {
                 var destFile = Path.Combine(toSource, Path.GetFileName(file));
-                File.Copy(file, destFile, true);
+                try
+                {
+                    File.Copy(file, destFile, true);
+                }
+                catch (Exception ex) when (ex is IOException || ex is UnauthorizedAccessException)
+                {
+                    return false;
+                }
             }
 
             return true;

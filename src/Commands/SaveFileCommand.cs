@@ -107,9 +107,10 @@ namespace JalvoTo.Commands
                     //Move the writer handling here
                     var writer = new XmlSerializer(typeof(EvterexRacerModel));
                     // FileMode.Create truncates an existing file of the same name.
-                    var file = new FileStream(fileName, FileMode.Create);
-                    writer.Serialize(file, jalvoToViewModel.Calculation);
-                    file.Close();
+                    using (var file = new FileStream(fileName, FileMode.Create))
+                    {
+                        writer.Serialize(file, jalvoToViewModel.Calculation);
+                    }
 
                     // The event is raised and LastFile updated only after the write has completed.
                     _mediator.RaiseEvent(new SaveFileEventArgs());

@@ -99,11 +99,14 @@ namespace JalvoTo.ViewModels
 		/// </summary>
 		public void Handle(LoadFileEventArgs eventArgs)
 		{
-			// These handlers are added on each load and are not removed in this class.
+			// Each load removes the handlers before adding them, so every nozzle group keeps one.
+			Injector.PropertyChanged -= OnPrimaryFlowChanged;
 			Injector.PropertyChanged += OnPrimaryFlowChanged;
 
+			PrimaryManifold.PropertyChanged -= OnPrimaryFlowChanged;
 			PrimaryManifold.PropertyChanged += OnPrimaryFlowChanged;
 
+			SecondaryManifold.PropertyChanged -= OnPrimaryFlowChanged;
 			SecondaryManifold.PropertyChanged += OnPrimaryFlowChanged;
 
 			Injector.ForceNozzleUpdate();
@@ -971,11 +974,11 @@ namespace JalvoTo.ViewModels
                     break;
                 case "RequiredFuel9000":
                     if(value == null ?
-                        RequiredFuel9000 < MinimumRequiredFuel || RequiredFuel9000 > MaximumRequiredFuel9000 :
-                        value < MinimumRequiredFuel || value > MaximumRequiredFuel9000)
+                        RequiredFuel9000 < MinimumRequiredFuel9000 || RequiredFuel9000 > MaximumRequiredFuel9000 :
+                        value < MinimumRequiredFuel9000 || value > MaximumRequiredFuel9000)
                     {
                         errMsg = string.Format("Nozzle flow must be between {0} and {1} PPH @{2} RPM",
-                            MinimumRequiredFuel, MaximumRequiredFuel9000, CustomRpm);
+                            MinimumRequiredFuel9000, MaximumRequiredFuel9000, CustomRpm);
 
                     }
                     break;

@@ -273,44 +273,51 @@ namespace JalvoTo.ViewModels
 
             IsBusy = true;
 
-            // The delegates read Calculation when they are invoked, so they act on whichever model
-            // is current at that point.
-            InitialiseExtraBindings();
-
-            Calculation.LoadFromModel(eventArgs.File);
-
-            // Runs after the file is loaded, so Lite values replace whatever the file contained.
-            if (_licenseManager.IsLite())
+            // A failed calculation still ends the busy state; its exception goes on to the
+            // dispatcher's error report.
+            try
             {
-                Calculation.SetLiteValues();
+                // The delegates read Calculation when they are invoked, so they act on whichever model
+                // is current at that point.
+                InitialiseExtraBindings();
+
+                Calculation.LoadFromModel(eventArgs.File);
+
+                // Runs after the file is loaded, so Lite values replace whatever the file contained.
+                if (_licenseManager.IsLite())
+                {
+                    Calculation.SetLiteValues();
+                }
+
+                Filename = Path.GetFileName(eventArgs.FileName);
+
+                // Forces the nozzle collections to notify their bindings after their contents were
+                // replaced by the load.
+                ForceNozzleUpdates();
+
+                // The two calculations are awaited in sequence, so the fuel system calculation starts
+                // only after the weather calculation has completed.
+                await Calculation.Weather.CalculateAsync();
+
+                await Calculation.FuelSystem.CalculateAsync();
+
+                _mediator.RaiseEvent(new WeatherSettingsChangedEventArgs(
+                    Calculation.IsWeatherStationEnabled,
+                    Calculation.WeatherStationUpdatePeriod,
+                    Calculation.SelectedWeatherStationType,
+                    Calculation.WeatherStationComPort,
+                    Calculation.WeatherStationSelectedFolder,
+                    Calculation.IsWeatherStationComPortAutomaticSelection,
+                    true));
+
+                _notificationService.SendNotification();
+
+                FuelSystemViewModel.Handle(eventArgs);
             }
-
-            Filename = Path.GetFileName(eventArgs.FileName);
-
-            // Forces the nozzle collections to notify their bindings after their contents were
-            // replaced by the load.
-            ForceNozzleUpdates();
-
-            // The two calculations are awaited in sequence, so the fuel system calculation starts
-            // only after the weather calculation has completed.
-            await Calculation.Weather.CalculateAsync();
-
-            await Calculation.FuelSystem.CalculateAsync();
-
-            _mediator.RaiseEvent(new WeatherSettingsChangedEventArgs(
-                Calculation.IsWeatherStationEnabled,
-                Calculation.WeatherStationUpdatePeriod,
-                Calculation.SelectedWeatherStationType,
-                Calculation.WeatherStationComPort,
-                Calculation.WeatherStationSelectedFolder,
-                Calculation.IsWeatherStationComPortAutomaticSelection,
-                true));
-
-            _notificationService.SendNotification();
-
-            FuelSystemViewModel.Handle(eventArgs);
-
-            IsBusy = false;
+            finally
+            {
+                IsBusy = false;
+            }
         }
 
         public void Handle(SaveFileEventArgs eventArgs)

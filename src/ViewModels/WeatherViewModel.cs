@@ -621,10 +621,14 @@ Plesae, verify the connection is stable."));
             {
 					var errorInfo = IsFieldValid(columnName);
 
-					if (!string.IsNullOrEmpty(errorInfo))
-						errors[columnName] = true;
-					else
-						errors[columnName] = false;
+					// The whole-object lookup made by Error has a null key and is not recorded.
+					if (columnName != null)
+					{
+						if (!string.IsNullOrEmpty(errorInfo))
+							errors[columnName] = true;
+						else
+							errors[columnName] = false;
+					}
 
 					NotifyOfPropertyChange(() => HasErrors);
 					return errorInfo;
@@ -659,9 +663,9 @@ Plesae, verify the connection is stable."));
 					break;
 				case "FuelTemperatureCelsius":
 					if ((value.HasValue && (value.Value < -45.56 || value.Value > 54.44)) ||
-						(!value.HasValue && (FuelTemperatureCelsius < -10 || FuelTemperatureCelsius > 54.44)))
+						(!value.HasValue && (FuelTemperatureCelsius < -45.56 || FuelTemperatureCelsius > 54.44)))
 					{
-						result = "Max range is -10°c - 54.44°c";
+						result = "Max range is -45.56°c - 54.44°c";
 					}
 					break;
 				// 0°F corresponds to -17.78°C.
@@ -674,9 +678,9 @@ Plesae, verify the connection is stable."));
 					break;
 				case "TemperatureCelsius":
 					if ((value.HasValue && (value.Value < -17.78 || value.Value > 54.44)) ||
-						(!value.HasValue && (TemperatureCelsius < 0 || TemperatureCelsius > 54.44)))
+						(!value.HasValue && (TemperatureCelsius < -17.78 || TemperatureCelsius > 54.44)))
 					{
-						result = "Max range is 0°c - 54.44°c";
+						result = "Max range is -17.78°c - 54.44°c";
 					}
 					break;
 				case "RelativeHumidity":

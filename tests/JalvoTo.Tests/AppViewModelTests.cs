@@ -75,6 +75,8 @@ namespace JalvoTo.Tests
             vm.SelectedFlowOffsetRpmOption = vm.FlowOffsetRpmOptionsList.Last();
             Assert.Equal(fuel.CurrentFuel9000 * 1.1, vm.MaximumFlowMeter, 9);
             Assert.Equal(fuel.CurrentFuel9000 * 0.9, vm.MinimumFlowMeter, 9);
+            // The whole-object error that a validation group reads.
+            Assert.Equal(string.Empty, vm.Error);
         }
 
         // Setting a check pressure (L1Check..L4Check) cannot run here: SetCheckFuelPressure calls
@@ -158,6 +160,7 @@ namespace JalvoTo.Tests
         public async Task FuelSystem_RequiredFuelOutsideComputedLimits_IsAnErrorThatOpensThePanel()
         {
             var model = new EvterexRacerModel();
+            model.FuelSystem.Use9000RPM = true;
             await model.FuelSystem.CalculateAsync();
             var fuel = new FuelSystemViewModel(model, new Mediator(), null, null);
 
@@ -172,6 +175,11 @@ namespace JalvoTo.Tests
             Assert.False(fuel.HasErrors);
             Assert.Null(fuel.ShowHidingPanel);
             Assert.Equal(string.Empty, fuel.Error);
+
+            // The custom-RPM flow is checked against the custom-RPM minimum, not the 8000 one.
+            Assert.True(fuel.MinimumRequiredFuel9000 > fuel.MinimumRequiredFuel);
+            fuel.RequiredFuel9000 = (fuel.MinimumRequiredFuel + fuel.MinimumRequiredFuel9000) / 2;
+            Assert.Contains(fuel.MinimumRequiredFuel9000 + " and", fuel["RequiredFuel9000"]);
         }
 
         // JalvoToViewModel's constructor checks the licence and ends the process without a valid

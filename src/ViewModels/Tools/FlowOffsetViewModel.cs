@@ -144,11 +144,15 @@ namespace JalvoTo.ViewModels.Tools
                 string result = GetValidationError(columnName);
 
                 // Each column keeps its latest result. A column that passes stays in the
-                // dictionary as false.
-                if (!string.IsNullOrEmpty(result))
-                    _validationDictionary[columnName] = true;
-                else
-                    _validationDictionary[columnName] = false;
+                // dictionary as false. The whole-object lookup made by Error has a null key and
+                // is not recorded.
+                if (columnName != null)
+                {
+                    if (!string.IsNullOrEmpty(result))
+                        _validationDictionary[columnName] = true;
+                    else
+                        _validationDictionary[columnName] = false;
+                }
 
                 // This runs on every validation query, so HasErrors stays current with the last
                 // column checked.

@@ -124,9 +124,10 @@ namespace JalvoTo.ViewModels.Updater
                     UpdateStatus = UpdaterStatus.Found;
                 }
             }
-            catch (Exception)
+            catch (Exception e)
             {
-                UpdateStatus = UpdaterStatus.NotFound;
+                UpdateStatus = UpdaterStatus.Error;
+                ErrorMessage = string.Format("Fehler: {0}", e.Message);
             }
         }
 

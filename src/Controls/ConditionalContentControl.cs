@@ -46,11 +46,12 @@ namespace JalvoTo.Controls
         {
             base.OnApplyTemplate();
             PART_CurrentControl = GetTemplateChild("PART_CurrentControl") as ContentPresenter;
-            // Controls must be non-null here. Every item is assigned in turn, so the presenter
-            // ends up holding the last one.
-            foreach (var cntrl in Controls)
+            // Controls may still be unset here. The presenter shows the item whose Tag equals
+            // CurrentControlTag, else the first ContentControl, as the tag's callback chooses.
+            if (Controls != null)
             {
-                PART_CurrentControl.Content = cntrl;
+                var controls = Controls.OfType<ContentControl>();
+                PART_CurrentControl.Content = controls.FirstOrDefault(c => Equals(c.Tag, CurrentControlTag)) ?? controls.FirstOrDefault();
             }
         }
 
@@ -61,8 +62,9 @@ namespace JalvoTo.Controls
         private static void CurrentControlTagChanged(DependencyObject dependencyObject, DependencyPropertyChangedEventArgs dependencyPropertyChangedEventArgs)
         {
             var conditionalControl = dependencyObject as ConditionalContentControl;
-            // Only ContentControl items are candidates. Controls must be set, and First throws if
-            // it holds no ContentControl.
+            // Only ContentControl items are candidates. Until Controls is set there is nothing to
+            // choose; First throws if it holds no ContentControl.
+            if (conditionalControl.Controls == null) return;
             var controls = conditionalControl.Controls.OfType<ContentControl>();
             var currentControlTag = conditionalControl.CurrentControlTag;
             foreach (var cntrl in controls)
@@ -87,9 +89,12 @@ namespace JalvoTo.Controls
                 }
             }
 
-            // The fallback sets CurrentControl only and leaves the presenter's Content as it was.
+            // The fallback shows the first ContentControl.
             conditionalControl.CurrentControl = controls.First();
-            
+            if (conditionalControl.PART_CurrentControl != null)
+            {
+                conditionalControl.PART_CurrentControl.Content = conditionalControl.CurrentControl;
+            }
         }
 
 

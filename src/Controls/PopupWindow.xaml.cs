@@ -89,12 +89,19 @@ namespace JalvoTo.Controls
             if (ValidateCloseCommand != null)
             {
                 // The command receives the CancelEventArgs and may set Cancel to keep the window
-                // open. Only an uncancelled close reports a true result.
+                // open. An uncancelled close reports a true result, unless Cancel already set
+                // false; a window not shown as a dialog has no result.
                 ValidateCloseCommand.Execute(e);
 
-                if (!e.Cancel)
+                if (!e.Cancel && DialogResult != false)
                 {
-                    DialogResult = true;
+                    try
+                    {
+                        DialogResult = true;
+                    }
+                    catch (InvalidOperationException)
+                    {
+                    }
                 }
             }
         }
@@ -125,7 +132,14 @@ namespace JalvoTo.Controls
                 CancelCommand.Execute(this);
             }
 
-            DialogResult = false;
+            // A window not shown as a dialog has no result; Close ends it.
+            try
+            {
+                DialogResult = false;
+            }
+            catch (InvalidOperationException)
+            {
+            }
             Close();
         }
     }

@@ -102,9 +102,9 @@ namespace JalvoTo.Controls
             set { SetValue(SecondBindingProperty, value); }
         }
 
-		public double OffsetBinding
+		public double? OffsetBinding
 		{
-            get { return (double) GetValue(OffsetBindingProperty); }
+            get { return (double?) GetValue(OffsetBindingProperty); }
             set { SetValue(OffsetBindingProperty, value); }
 		}
 

@@ -20,7 +20,7 @@ namespace JalvoTo.Views.Tools
         private void FlowOffsetRpmComboBox_OnSelectionChanged(object sender, SelectionChangedEventArgs e)
         {
             var viewModel = (FlowOffsetViewModel)DataContext;
-            if (e.AddedItems != null)
+            if (e.AddedItems.Count > 0)
             {
                 viewModel.HasSelectedFlowOffsetRpmOption = true;
                 // The option is compared within 0.005, not exactly. 8000 takes CurrentFuel, and

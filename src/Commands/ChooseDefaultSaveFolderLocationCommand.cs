@@ -87,7 +87,7 @@ namespace JalvoTo.Commands
             var copyData = _windowService.ShowMessageBox("You've changed the default folder location from:\n" + oldPath + "\nto\n" + newPath + "\n\nDo you would like the current files to be copied to the new save folder location?\n\n(EvterexRacer may open files from the old file location)", "Copy Files", MessageBoxButton.YesNo);
             if (copyData == MessageBoxResult.Yes)
             {
-                if (DeleteThenCopyAllFiles(oldPath, newPath))
+                if (CopyAllFiles(oldPath, newPath))
                 {
                     var completed = _windowService.ShowMessageBox("Success, files should be moved.", "Successfully Moved");
                 }
@@ -99,14 +99,14 @@ namespace JalvoTo.Commands
         }
 
         //Copies all the alkyracer files over to the new folder, overwriting existing ones
-        private bool DeleteThenCopyAllFiles(string fromSource, string toSource)
+        private bool CopyAllFiles(string fromFolder, string toFolder)
         {
             // Nothing is deleted here. Returns false from the access check or when a copy fails.
-            if (!toSource.UserHasAccess() || !fromSource.UserHasAccess()) return false;
-            var proFiles = Directory.GetFiles(fromSource).Where(x => Path.GetExtension(x) == ".ark");
-            foreach (var file in proFiles)
+            if (!toFolder.UserHasAccess() || !fromFolder.UserHasAccess()) return false;
+            var saveFiles = Directory.GetFiles(fromFolder).Where(x => Path.GetExtension(x) == ".ark");
+            foreach (var file in saveFiles)
             {
-                var destFile = Path.Combine(toSource, Path.GetFileName(file));
+                var destFile = Path.Combine(toFolder, Path.GetFileName(file));
                 try
                 {
                     File.Copy(file, destFile, true);

@@ -47,15 +47,15 @@ namespace JalvoTo.Commands
         }
 
         //Copies all the alkyracer files over to the save folder, overwriting existing ones
-        private bool CopyFiles(string fromSource, string toSource)
+        private bool CopyFiles(string fromFolder, string toFolder)
         {
             // Only top-level files are copied, and the ordinal extension match skips names ending
             // in ".ARK". Returns false from the access check or when a copy fails.
-            if (!toSource.UserHasAccess() || !fromSource.UserHasAccess()) return false;
-            var proFiles = Directory.GetFiles(fromSource).Where(x => Path.GetExtension(x) == ".ark");
-            foreach (var file in proFiles)
+            if (!toFolder.UserHasAccess() || !fromFolder.UserHasAccess()) return false;
+            var saveFiles = Directory.GetFiles(fromFolder).Where(x => Path.GetExtension(x) == ".ark");
+            foreach (var file in saveFiles)
             {
-                var destFile = Path.Combine(toSource, Path.GetFileName(file));
+                var destFile = Path.Combine(toFolder, Path.GetFileName(file));
                 try
                 {
                     File.Copy(file, destFile, true);

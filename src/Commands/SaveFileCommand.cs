@@ -30,23 +30,23 @@ namespace JalvoTo.Commands
         private readonly ILicenseManager _licenseManager;
         private readonly IMediator _mediator;
         private readonly ICommand _chooseDefaultSaveFolderCommand;
-        private readonly Func<JalvoToViewModel> _viewModel;
+        private readonly Func<JalvoToViewModel> _jalvoToViewModelFactory;
         private readonly IWindowService _windowService;
 
-        public SaveFileCommand(ILicenseManager licenseManager, ApplicationSettingsModel settings, IMediator mediator, ChooseDefaultSaveFolderLocationCommand chooseDefaultSaveFolderLocationCommand, IWindowService windowService, Func<JalvoToViewModel> viewModel)
+        public SaveFileCommand(ILicenseManager licenseManager, ApplicationSettingsModel settings, IMediator mediator, ChooseDefaultSaveFolderLocationCommand chooseDefaultSaveFolderLocationCommand, IWindowService windowService, Func<JalvoToViewModel> jalvoToViewModelFactory)
         {
             _windowService = windowService;
             _licenseManager = licenseManager;
             _settings = settings;
             _mediator = mediator;
             _chooseDefaultSaveFolderCommand = chooseDefaultSaveFolderLocationCommand;
-            _viewModel = viewModel;
+            _jalvoToViewModelFactory = jalvoToViewModelFactory;
         }
 
         public void Execute(object parameter)
         {
             //Get the settings
-            var libraryLocation = new SaveFileDialog
+            var dialog = new SaveFileDialog
             {
                 Filter = Resources.Saved_Alkyracer_Files___ark____ark,
                 FilterIndex = 1,
@@ -55,10 +55,10 @@ namespace JalvoTo.Commands
             
             // Fallback order: existing save folder, then create it, then create and persist the
             // default path, then ask the user to choose.
-            if (!Directory.Exists(libraryLocation.InitialDirectory))
+            if (!Directory.Exists(dialog.InitialDirectory))
             {
                 //Try and create a directory
-                if (!libraryLocation.InitialDirectory.CreateDirectory())
+                if (!dialog.InitialDirectory.CreateDirectory())
                 {
                     //We failed to make a directory, make them choose a new directory
                     if (!FileExtensions.GetDefaultSavePath().CreateDirectory())
@@ -66,7 +66,7 @@ namespace JalvoTo.Commands
                         // If the user cancels, SaveFolder keeps its old value and the dialog opens
                         // there.
                         _chooseDefaultSaveFolderCommand.Execute(null);
-                        libraryLocation.InitialDirectory = _settings.Settings.SaveFolder;
+                        dialog.InitialDirectory = _settings.Settings.SaveFolder;
                     }
                     else
                     {
@@ -74,18 +74,18 @@ namespace JalvoTo.Commands
                         _settings.Settings.SaveFolder = FileExtensions.GetDefaultSavePath();
                         var test = _settings.Save();
                         MessageBox.Show("We failed to read from your save folder. Your save folder has been reset", "Error.");
-                        libraryLocation.InitialDirectory = FileExtensions.GetDefaultSavePath();
+                        dialog.InitialDirectory = FileExtensions.GetDefaultSavePath();
                     }
                 }
             }
             // Resolved at execution time so the calculation saved is the current one.
-            var jalvoToViewModel = _viewModel();
+            var jalvoToViewModel = _jalvoToViewModelFactory();
             //Lets get our file name right here.
             var fileName = CreateFileName(jalvoToViewModel.Calculation.Track, jalvoToViewModel.Calculation.TrackEvent , jalvoToViewModel.Calculation.DateTime, jalvoToViewModel.Calculation.Comments);
-            libraryLocation.FileName = fileName;
+            dialog.FileName = fileName;
 
             //Show the save view
-            if (libraryLocation.ShowDialog() == true)
+            if (dialog.ShowDialog() == true)
             {
                 var failed = false;
                 try
@@ -96,9 +96,9 @@ namespace JalvoTo.Commands
                     }
 
                     //Check if they changed anything
-                    if (!libraryLocation.FileName.Equals(fileName))
+                    if (!dialog.FileName.Equals(fileName))
                     {
-                        fileName = libraryLocation.FileName;
+                        fileName = dialog.FileName;
                     }
 
                     //Since we saved the file, remove nozzle offsets

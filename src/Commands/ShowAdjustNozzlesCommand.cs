@@ -16,36 +16,36 @@ namespace JalvoTo.Commands
     /// </summary>
     public class ShowAdjustNozzlesCommand : ICommand
     {
-        readonly Func<JalvoToViewModel> _modelFactory;
+        readonly Func<JalvoToViewModel> _jalvoToViewModelFactory;
         readonly IWindowService _windowService;
         readonly IMediator _mediator;
         public event EventHandler CanExecuteChanged;
 
-        public ShowAdjustNozzlesCommand(Func<JalvoToViewModel> modelFactory, IWindowService windowService, IMediator mediator)
+        public ShowAdjustNozzlesCommand(Func<JalvoToViewModel> jalvoToViewModelFactory, IWindowService windowService, IMediator mediator)
         {
-            _modelFactory = modelFactory;
+            _jalvoToViewModelFactory = jalvoToViewModelFactory;
             _windowService = windowService;
             _mediator = mediator;
         }
 
         public void Execute(object parameter)
         {
-            var model = _modelFactory();
-            var viewModel = new AdjustNozzlesViewModel(model, _mediator);
+            var jalvoToViewModel = _jalvoToViewModelFactory();
+            var viewModel = new AdjustNozzlesViewModel(jalvoToViewModel, _mediator);
             var window = new PopupWindow(new AdjustNozzleWindow(viewModel), Properties.Resources.AdjustNozzleOffsets,
                 true, viewModel.ApplyNozzleOffsetsCommand, Properties.Resources.Apply, viewModel.ClearNozzleOffsetsCommand);
             _mediator.RaiseEvent(FuelSystemPanelEventArgs.HideHidingPanelEvent);
 
             // Each session starts from a zero offset, so the dialog begins from no adjustment.
-            model.Calculation.FuelSystem.AdjustAllNozzlesOffset = 0;
+            jalvoToViewModel.Calculation.FuelSystem.AdjustAllNozzlesOffset = 0;
             var dialogResult = _windowService.ShowDialog(window);
 
             // A previewed change that was not applied (a cancel) is backed out by negating the
             // offset and updating again; an unpreviewed one was never added.
             if (viewModel.IsPreviewNozzleChange && !viewModel.IsAppliedChange)
             {
-                model.Calculation.FuelSystem.AdjustAllNozzlesOffset *= -1;
-                model.Calculation.FuelSystem.UpdateNozzleOffsets();
+                jalvoToViewModel.Calculation.FuelSystem.AdjustAllNozzlesOffset *= -1;
+                jalvoToViewModel.Calculation.FuelSystem.UpdateNozzleOffsets();
             }
             else if(viewModel.IsAppliedChange)
             {
@@ -53,13 +53,13 @@ namespace JalvoTo.Commands
                 // applied change is pushed and made permanent here.
                 if (!viewModel.IsPreviewNozzleChange)
                 {
-                    model.Calculation.FuelSystem.UpdateNozzleOffsets();
-                    model.Calculation.FuelSystem.ApplyNozzleOffsetsPermanently();
+                    jalvoToViewModel.Calculation.FuelSystem.UpdateNozzleOffsets();
+                    jalvoToViewModel.Calculation.FuelSystem.ApplyNozzleOffsetsPermanently();
                 }
             }
 
             //Reset after window is closed
-            model.Calculation.FuelSystem.AdjustAllNozzlesOffset = 0;
+            jalvoToViewModel.Calculation.FuelSystem.AdjustAllNozzlesOffset = 0;
 
             var trackingTask =
                 _windowService.FeatureTrackingService.TrackFeatureAsync(Features.NozzleOffsetAdjustment);

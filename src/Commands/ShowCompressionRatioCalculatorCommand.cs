@@ -14,20 +14,20 @@ namespace JalvoTo.Commands
     /// </summary>
     public class ShowCompressionRatioCalculatorCommand : ICommand
     {
-        readonly Func<EvterexRacerModel> _viewModelFactory;
+        readonly Func<EvterexRacerModel> _modelFactory;
         readonly IWindowService _windowService;
         public event EventHandler CanExecuteChanged;
 
-        public ShowCompressionRatioCalculatorCommand(Func<EvterexRacerModel> viewModelFactory, IWindowService windowService)
+        public ShowCompressionRatioCalculatorCommand(Func<EvterexRacerModel> modelFactory, IWindowService windowService)
         {
-            _viewModelFactory = viewModelFactory;
+            _modelFactory = modelFactory;
             _windowService = windowService;
         }
 
         public void Execute(object parameter)
         {
             // The factory is called on every execute, so each open gets its own view model.
-            var viewModel = new CompressionRatioCalculatorViewModel(_viewModelFactory());
+            var viewModel = new CompressionRatioCalculatorViewModel(_modelFactory());
             var window = new PopupWindow(new CompressionRatioCalculator(viewModel), Properties.Resources.CompressionRatioCalculator, 
                 false, null, Properties.Resources.OK, null);
 

@@ -14,20 +14,20 @@ namespace JalvoTo.Commands
     /// </summary>
     public class ShowLeanoutsCommand : ICommand
     {
-        readonly Func<EvterexRacerModel> _viewModelFactory;
+        readonly Func<EvterexRacerModel> _modelFactory;
         readonly IWindowService _windowService;
         public event EventHandler CanExecuteChanged;
 
-        public ShowLeanoutsCommand(Func<EvterexRacerModel> viewModelFactory, IWindowService windowService)
+        public ShowLeanoutsCommand(Func<EvterexRacerModel> modelFactory, IWindowService windowService)
         {
-            _viewModelFactory = viewModelFactory;
+            _modelFactory = modelFactory;
             _windowService = windowService;
         }
 
         public void Execute(object parameter)
         {
             // The model comes from the factory on each open.
-            var viewModel = new LeanoutsViewModel(_viewModelFactory(), _windowService);
+            var viewModel = new LeanoutsViewModel(_modelFactory(), _windowService);
             var window = new PopupWindow(new LeanoutsView(viewModel), Properties.Resources.Leanouts,
                 false, null, Properties.Resources.OK, null);
 

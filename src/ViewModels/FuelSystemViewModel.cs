@@ -66,7 +66,7 @@ namespace JalvoTo.ViewModels
 		/// Shared by all three nozzle view models. Wait blocks until the calculation finishes, so
 		/// code that runs after the change sees finished results.
 		/// </summary>
-		private void OnPrimaryFlowChanged(object sender, PropertyChangedEventArgs e)
+		private void OnNozzlesChanged(object sender, PropertyChangedEventArgs e)
 		{
 			_model.FuelSystem.CalculateAsync().Wait();
 		}
@@ -100,14 +100,14 @@ namespace JalvoTo.ViewModels
 		public void Handle(LoadFileEventArgs eventArgs)
 		{
 			// Each load removes the handlers before adding them, so every nozzle group keeps one.
-			Injector.PropertyChanged -= OnPrimaryFlowChanged;
-			Injector.PropertyChanged += OnPrimaryFlowChanged;
+			Injector.PropertyChanged -= OnNozzlesChanged;
+			Injector.PropertyChanged += OnNozzlesChanged;
 
-			PrimaryManifold.PropertyChanged -= OnPrimaryFlowChanged;
-			PrimaryManifold.PropertyChanged += OnPrimaryFlowChanged;
+			PrimaryManifold.PropertyChanged -= OnNozzlesChanged;
+			PrimaryManifold.PropertyChanged += OnNozzlesChanged;
 
-			SecondaryManifold.PropertyChanged -= OnPrimaryFlowChanged;
-			SecondaryManifold.PropertyChanged += OnPrimaryFlowChanged;
+			SecondaryManifold.PropertyChanged -= OnNozzlesChanged;
+			SecondaryManifold.PropertyChanged += OnNozzlesChanged;
 
 			Injector.ForceNozzleUpdate();
 			PrimaryManifold.ForceNozzleUpdate();

@@ -238,7 +238,7 @@ namespace JalvoTo.ViewModels
 
         public void Handle(JalvoToStartupEventArgs eventArgs)
         {
-            EnableDisableFileSystemOptions();
+            LoadStartupFile();
 
             var daysRemaining = _licenseManager.GetDaysRemaining();
 
@@ -325,7 +325,7 @@ namespace JalvoTo.ViewModels
 
         }
 
-        private void EnableDisableFileSystemOptions()
+        private void LoadStartupFile()
         {
             // On first run a default save folder is set if none is stored, and the user chooses
             // between the bundled default file and a blank one.

@@ -15,18 +15,18 @@ namespace JalvoTo.ViewModels
     public class MenuViewModel : BaseViewModel, ISingleInstance, IShell, IAmObserver<LoadFileEventArgs>
     {
         private readonly EvterexRacerModel _model;
-        private readonly IWindowService _windowManager;
+        private readonly IWindowService _windowService;
         private readonly IMediator _mediator;
         private readonly ICommand _showLicensingInformationCommand;
         private readonly ICommand _showLicensingOptionsCommand;
-        private readonly ICommand _showLeansoutsCommand;
+        private readonly ICommand _showLeanoutsCommand;
         private readonly ICommand _saveFileCommand;
         private readonly ICommand _showAboutCommand;
         private readonly ICommand _showSettingsCommand;
         private readonly ICommand _showWeatherSettingsCommand;
         private readonly ICommand _chooseDefaultSaveFolderCommand;
         private readonly ICommand _restoreFolderCommand;
-        private readonly ICommand _showAdjustnozzlesCommand;
+        private readonly ICommand _showAdjustNozzlesCommand;
         private readonly ICommand _showFlowOffsetCommand;
         private readonly ICommand _checkUpdatesCommand;
         private readonly ICommand _exitApplicationCommand;
@@ -50,11 +50,11 @@ namespace JalvoTo.ViewModels
                              CheckUpdatesCommand checkUpdatesCommand,
                              ViewLogFolderCommand viewLogFolderCommand,
                              ShowCompressionRatioCalculatorCommand showCompressionRatioCalculatorCommand,
-                             EvterexRacerModel model, IWindowService windowManager,
+                             EvterexRacerModel model, IWindowService windowService,
                              IMediator mediator)
         {
             _model = model;
-            _windowManager = windowManager;
+            _windowService = windowService;
             _mediator = mediator;
             _mediator.Subscribe(this);
             _newFileCommand = newFileCommand;
@@ -64,7 +64,7 @@ namespace JalvoTo.ViewModels
             _restoreFolderCommand = restoreFolderCommand;
             _showSettingsCommand = showSettingsCommand;
             _showWeatherSettingsCommand = showWeatherSettingsCommand;
-            _showAdjustnozzlesCommand = showAdjustNozzlesCommand;
+            _showAdjustNozzlesCommand = showAdjustNozzlesCommand;
             _showFlowOffsetCommand = showFlowOffsetCommand;
             _showLicensingInformationCommand = showLicensingInformationCommand;
             _showLicensingOptionsCommand = showLicensingOptionsCommand;
@@ -72,7 +72,7 @@ namespace JalvoTo.ViewModels
             _checkUpdatesCommand = checkUpdatesCommand;
             _viewLogFolderCommand = viewLogFolderCommand;
             _showCompressionRatioCalculatorCommand = showCompressionRatioCalculatorCommand;
-            _exitApplicationCommand = new DelegateCommand(o => _windowManager.CloseMainWindow());
+            _exitApplicationCommand = new DelegateCommand(o => _windowService.CloseMainWindow());
         }
 
         public ICommand NewFileCommand
@@ -95,9 +95,9 @@ namespace JalvoTo.ViewModels
             get { return _showLicensingOptionsCommand; }
         }
 
-        public ICommand ShowLeansoutsCommand
+        public ICommand ShowLeanoutsCommand
         {
-            get { return _showLeansoutsCommand; }
+            get { return _showLeanoutsCommand; }
         }
 
         public ICommand SaveFileCommand
@@ -132,7 +132,7 @@ namespace JalvoTo.ViewModels
 
         public ICommand ShowAdjustNozzlesCommand
         {
-            get { return _showAdjustnozzlesCommand; }
+            get { return _showAdjustNozzlesCommand; }
         }
 
         public ICommand ShowFlowOffsetCommand

@@ -36,7 +36,7 @@ namespace JalvoTo.ViewModels
 		private readonly ApplicationSettingsModel _settings;
 		private readonly IWindowService _windowService;
 		private readonly DispatcherTimer _countDownTimer;
-		private readonly Notifier _solmeto;
+		private readonly Notifier _weatherNotifier;
 		private DateTime _lastSaveTime;
 		private TryConnectWeatherStationCommand _tryConnectWeatherStationCommand;
 		private readonly ShowLeanoutsCommand _showLeanoutsCommand;
@@ -57,7 +57,7 @@ namespace JalvoTo.ViewModels
 			TryConnectWeatherStationCommand = tryConnectWeatherStationCommand;
 			// The notifier is the one registered under the name "notifiers.weather". Weather
 			// errors are shown through it.
-			_solmeto = scope.ResolveNamed<Notifier>(@"notifiers.weather");
+			_weatherNotifier = scope.ResolveNamed<Notifier>(@"notifiers.weather");
 			_weatherService = weatherService;
 			_windowService = windowService;
 
@@ -265,7 +265,7 @@ namespace JalvoTo.ViewModels
 					if (e.UnderlyingException is NoDataReceivedInIntervalException)
 					{
 						var exc = e.UnderlyingException as NoDataReceivedInIntervalException;
-						_solmeto.ShowError(string.Format(
+						_weatherNotifier.ShowError(string.Format(
 							@"The data has not been updated for the last {0} seconds. Review the Weather station connection.",
 							exc.IntervalTimeInSeconds
 							));
@@ -273,27 +273,27 @@ namespace JalvoTo.ViewModels
 					else if (e.UnderlyingException is NoWeatherDataFileFoundException)
 					{
 						var exc = e.UnderlyingException as NoWeatherDataFileFoundException;
-						_solmeto.ShowError(string.Format(@"Cannot find weather station data in source folder.
+						_weatherNotifier.ShowError(string.Format(@"Cannot find weather station data in source folder.
 Folder: {0}"
 							, exc.FolderName));
 					}
 					else if (e.UnderlyingException is UnableToReadDataFromWeatherStationException)
 					{
-						_solmeto.ShowError(string.Format(@"Unable to read data from weather station.
+						_weatherNotifier.ShowError(string.Format(@"Unable to read data from weather station.
 Plesae, verify you still have permissions to access the folder."));
 					}
 					else if (e.UnderlyingException is UnableToValidateWeatherStationException)
 					{
-						_solmeto.ShowError(string.Format(@"Unable to connect to weather station.
+						_weatherNotifier.ShowError(string.Format(@"Unable to connect to weather station.
 Plesae, verify the connection is stable."));
 					}
 					else if (e.UnderlyingException != null)
 					{
-						_solmeto.ShowError(string.Format(@"{0}", e.UnderlyingException.Message));
+						_weatherNotifier.ShowError(string.Format(@"{0}", e.UnderlyingException.Message));
 					}
 					else
 					{
-						_solmeto.ShowError(string.Format(@"An unknown error occured with the weather station service. Please try again."));
+						_weatherNotifier.ShowError(string.Format(@"An unknown error occured with the weather station service. Please try again."));
 					}
 				}));
 		}

@@ -106,7 +106,7 @@ namespace JalvoTo.Service.Notification
                 // change its schedule.
                 if (_timer == null)
                 {
-                    _timer = new Timer(TimerPassSaver);
+                    _timer = new Timer(OnTimerTick);
                     passphrase = _settingsModel.Settings.UserPassphrase;
                 }
 
@@ -117,7 +117,7 @@ namespace JalvoTo.Service.Notification
             }
         }
 
-        private void TimerPassSaver(object state)
+        private void OnTimerTick(object state)
         {
             SendNotification();
         }

@@ -10,14 +10,14 @@ namespace JalvoTo.ViewModels.Tools
     /// </summary>
     public class CompressionRatioCalculatorViewModel : BaseViewModel
     {
-        readonly EvterexRacerModel _viewModel;
+        readonly EvterexRacerModel _model;
 
         public CompressionRatioCalculatorViewModel(EvterexRacerModel model)
         {
-            _viewModel = model;
+            _model = model;
             // The handler ignores results from other calculation types. After a compression ratio
             // result, both results and inputs are refreshed.
-            _viewModel.CompressionRatio.CalculationUpdated += (sender, args) =>
+            _model.CompressionRatio.CalculationUpdated += (sender, args) =>
             {
                 if (args.Type != CalculationProviderType.CompressionRatio)
                     return;
@@ -36,14 +36,14 @@ namespace JalvoTo.ViewModels.Tools
         public override void OnPropertyChanged(PropertyChangedEventArgs e)
         {
             base.OnPropertyChanged(e);
-            _viewModel.CompressionRatio.CalculateAsync();
+            _model.CompressionRatio.CalculateAsync();
         }
 
         #region Writeable properties
         [WriteableProperty]
         public CompressionRatioType SelectedCompressionRatioType
         {
-            get { return _viewModel.CompressionRatio.SelectedCompressionRatioType; }
+            get { return _model.CompressionRatio.SelectedCompressionRatioType; }
             set
             {
                 // Skipping equal values avoids a redundant notification and recalculation. The
@@ -51,7 +51,7 @@ namespace JalvoTo.ViewModels.Tools
                 if (SelectedCompressionRatioType == value)
                     return;
 
-                _viewModel.CompressionRatio.SelectedCompressionRatioType = value;
+                _model.CompressionRatio.SelectedCompressionRatioType = value;
                 OnPropertyChanged(new PropertyChangedEventArgs("SelectedCompressionRatioType"));
                 // The two visibility flags depend only on the selected type, so they must be
                 // announced whenever the type changes.
@@ -63,13 +63,13 @@ namespace JalvoTo.ViewModels.Tools
         [WriteableProperty]
         public double Bore
         {
-            get { return _viewModel.CompressionRatio.Bore; }
+            get { return _model.CompressionRatio.Bore; }
             set
             {
                 if (Bore == value)
                     return;
 
-                _viewModel.CompressionRatio.Bore = value;
+                _model.CompressionRatio.Bore = value;
                 OnPropertyChanged(new PropertyChangedEventArgs("Bore"));
             }
         }
@@ -77,13 +77,13 @@ namespace JalvoTo.ViewModels.Tools
         [WriteableProperty]
         public double Stroke
         {
-            get { return _viewModel.CompressionRatio.Stroke; }
+            get { return _model.CompressionRatio.Stroke; }
             set
             {
                 if (Stroke == value)
                     return;
 
-                _viewModel.CompressionRatio.Stroke = value;
+                _model.CompressionRatio.Stroke = value;
                 OnPropertyChanged(new PropertyChangedEventArgs("Stroke"));
             }
         }
@@ -91,13 +91,13 @@ namespace JalvoTo.ViewModels.Tools
         [WriteableProperty]
         public double PourCC
         {
-            get { return _viewModel.CompressionRatio.PourCC; }
+            get { return _model.CompressionRatio.PourCC; }
             set
             {
                 if (PourCC == value)
                     return;
 
-                _viewModel.CompressionRatio.PourCC = value;
+                _model.CompressionRatio.PourCC = value;
                 OnPropertyChanged(new PropertyChangedEventArgs("PourCC"));
             }
         }
@@ -105,13 +105,13 @@ namespace JalvoTo.ViewModels.Tools
         [WriteableProperty]
         public double IntakeValveClosing
         {
-            get { return _viewModel.CompressionRatio.IntakeValveClosing; }
+            get { return _model.CompressionRatio.IntakeValveClosing; }
             set
             {
                 if (IntakeValveClosing == value)
                     return;
 
-                _viewModel.CompressionRatio.IntakeValveClosing = value;
+                _model.CompressionRatio.IntakeValveClosing = value;
                 OnPropertyChanged(new PropertyChangedEventArgs("IntakeValveClosing"));
             }
         }
@@ -119,13 +119,13 @@ namespace JalvoTo.ViewModels.Tools
         [WriteableProperty]
         public double RodLength
         {
-            get { return _viewModel.CompressionRatio.RodLength; }
+            get { return _model.CompressionRatio.RodLength; }
             set
             {
                 if (RodLength == value)
                     return;
 
-                _viewModel.CompressionRatio.RodLength = value;
+                _model.CompressionRatio.RodLength = value;
                 OnPropertyChanged(new PropertyChangedEventArgs("RodLength"));
             }
         }
@@ -133,13 +133,13 @@ namespace JalvoTo.ViewModels.Tools
         [WriteableProperty]
         public double HeadGasketChange
         {
-            get { return _viewModel.CompressionRatio.HeadGasketChange; }
+            get { return _model.CompressionRatio.HeadGasketChange; }
             set
             {
                 if (HeadGasketChange == value)
                     return;
 
-                _viewModel.CompressionRatio.HeadGasketChange = value;
+                _model.CompressionRatio.HeadGasketChange = value;
                 OnPropertyChanged(new PropertyChangedEventArgs("HeadGasketChange"));
             }
         }
@@ -150,20 +150,20 @@ namespace JalvoTo.ViewModels.Tools
         [ReadOnlyProperty]
         public double StaticCompressionRatio
         {
-            get { return _viewModel.CompressionRatio.StaticCompressionRatio; }
+            get { return _model.CompressionRatio.StaticCompressionRatio; }
         }
 
         [ReadOnlyProperty]
         public double DynamicCompressionRatio
         {
-            get { return _viewModel.CompressionRatio.DynamicCompressionRatio; }
+            get { return _model.CompressionRatio.DynamicCompressionRatio; }
         }
 
         [ReadOnlyProperty]
         public double V8Displacement
         {
             // The model value is multiplied by 8, so a model value of 0.7 shows as 5.6.
-            get { return _viewModel.CompressionRatio.V8Displacement * 8; }
+            get { return _model.CompressionRatio.V8Displacement * 8; }
         }
 
         [ReadOnlyProperty]

@@ -16,18 +16,18 @@ namespace JalvoTo.ViewModels.Tools
     /// </summary>
     public class FlowOffsetViewModel : BaseViewModel, IDataErrorInfo
     {
-        readonly EvterexRacerModel _viewModel;
+        readonly EvterexRacerModel _model;
         bool _hasSelectedFlowOffsetRpmOption;
         bool _isFlowOverrideEnabled;
         double _selectedFlowOffsetRpmOption;
         double _customFlowMeterFlow;
 
-        public FlowOffsetViewModel(EvterexRacerModel viewModel)
+        public FlowOffsetViewModel(EvterexRacerModel model)
         {
-            _viewModel = viewModel;
+            _model = model;
             // The starting state is copied from FuelSystem. The IsFlowOverrideEnabled setter does
             // not write back to it.
-            IsFlowOverrideEnabled = _viewModel.FuelSystem.UseFlowOffset;
+            IsFlowOverrideEnabled = _model.FuelSystem.UseFlowOffset;
             UpdateReadonlyProperties();
         }
 
@@ -40,14 +40,14 @@ namespace JalvoTo.ViewModels.Tools
                 return new List<double>
                 {
                     8000,
-                    _viewModel.FuelSystem.CustomRpm
+                    _model.FuelSystem.CustomRpm
                 };
             }
         }
 
         public EvterexRacerModel Model
         {
-            get { return _viewModel; }
+            get { return _model; }
         }
 
         public bool HasSelectedFlowOffsetRpmOption
@@ -115,8 +115,8 @@ namespace JalvoTo.ViewModels.Tools
                 // default 0, selects CurrentFuel9000. The range is ±10%, so a value of 50 allows
                 // 45 to 55.
                 return (Math.Abs(SelectedFlowOffsetRpmOption - 8000d) < 0.005
-                    ? _viewModel.FuelSystem.CurrentFuel
-                    : _viewModel.FuelSystem.CurrentFuel9000)*1.1;
+                    ? _model.FuelSystem.CurrentFuel
+                    : _model.FuelSystem.CurrentFuel9000)*1.1;
             }
         }
 
@@ -126,8 +126,8 @@ namespace JalvoTo.ViewModels.Tools
             get
             {
                 return (Math.Abs(SelectedFlowOffsetRpmOption - 8000d) < 0.005
-                    ? _viewModel.FuelSystem.CurrentFuel
-                    : _viewModel.FuelSystem.CurrentFuel9000)*0.9;
+                    ? _model.FuelSystem.CurrentFuel
+                    : _model.FuelSystem.CurrentFuel9000)*0.9;
             }
         }
 

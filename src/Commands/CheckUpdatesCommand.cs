@@ -22,7 +22,7 @@ namespace JalvoTo.Commands
 
         public void Execute(object parameter)
         {
-            var dialogResult = _windowService.ShowDialog(_viewFactory());
+            _windowService.ShowDialog(_viewFactory());
         }
 
         public bool CanExecute(object parameter)

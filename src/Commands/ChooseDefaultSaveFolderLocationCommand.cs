@@ -65,12 +65,12 @@ namespace JalvoTo.Commands
 
                     // Notifies bindings of the new folder before the settings are saved.
                     settings.Settings.OnPropertyChanged(nameof(settings.Settings.SaveFolder));
-                    var test = settings.Save();
+                    settings.Save();
                     break;
                 }
 
                 //Make them choose again
-                var result = _windowService.ShowMessageBox("We don't have access to that folder, please choose another.", "No Access");
+                _windowService.ShowMessageBox("We don't have access to that folder, please choose another.", "No Access");
             }
         }
 
@@ -89,11 +89,11 @@ namespace JalvoTo.Commands
             {
                 if (CopyAllFiles(oldPath, newPath))
                 {
-                    var completed = _windowService.ShowMessageBox("Success, files should be moved.", "Successfully Moved");
+                    _windowService.ShowMessageBox("Success, files should be moved.", "Successfully Moved");
                 }
                 else
                 {
-                    var incomplete = _windowService.ShowMessageBox("HMMMM, something went wrong and we couldn't delete/copy your files.", "Didn't make it");
+                    _windowService.ShowMessageBox("HMMMM, something went wrong and we couldn't delete/copy your files.", "Didn't make it");
                 }
             }
         }

@@ -66,10 +66,10 @@ namespace JalvoTo.Commands
                 return;
             }
 
-            var fireandforget = _windowService.FeatureTrackingService.TrackFeatureAsync(Features.LoadFile);
+            _windowService.FeatureTrackingService.TrackFeatureAsync(Features.LoadFile);
             _mediator.RaiseEvent(new LoadFileEventArgs(file, dialog.FileName, false, false));
             _settings.Settings.LastFile = dialog.FileName;
-            var saved = _settings.Save();
+            _settings.Save();
         }
 
         public bool CanExecute(object parameter)

@@ -26,7 +26,7 @@ namespace JalvoTo.Commands
 
         public void Execute(object parameter)
         {
-            var fireandforget = _windowService.FeatureTrackingService.TrackFeatureAsync(Features.NewFile);
+            _windowService.FeatureTrackingService.TrackFeatureAsync(Features.NewFile);
             // A fresh model, because the shared one is loaded from the event's file.
             _mediator.RaiseEvent(new LoadFileEventArgs(new EvterexRacerModel { Version = 2 }, string.Empty, true, false));
         }

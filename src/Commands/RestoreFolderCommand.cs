@@ -36,11 +36,11 @@ namespace JalvoTo.Commands
                     // The destination is whatever SaveFolder holds at the moment of execution.
                     if (CopyFiles(Path.Combine(fbd.SelectedPath), _settings.Settings.SaveFolder))
                     {
-                        var completed = _windowService.ShowMessageBox("Files successfully copied", "Successfully Copied");
+                        _windowService.ShowMessageBox("Files successfully copied", "Successfully Copied");
                     }
                     else
                     {
-                        var incomplete = _windowService.ShowMessageBox("Something went wrong and we couldn't copy your files.", "Didn't make it");
+                        _windowService.ShowMessageBox("Something went wrong and we couldn't copy your files.", "Didn't make it");
                     }
                 }
             }

@@ -72,7 +72,7 @@ namespace JalvoTo.Commands
                     {
                         // Persisted so later saves skip this fallback.
                         _settings.Settings.SaveFolder = FileExtensions.GetDefaultSavePath();
-                        var test = _settings.Save();
+                        _settings.Save();
                         MessageBox.Show("We failed to read from your save folder. Your save folder has been reset", "Error.");
                         dialog.InitialDirectory = FileExtensions.GetDefaultSavePath();
                     }
@@ -115,7 +115,7 @@ namespace JalvoTo.Commands
                     // The event is raised and LastFile updated only after the write has completed.
                     _mediator.RaiseEvent(new SaveFileEventArgs());
                     _settings.Settings.LastFile = fileName;
-                    var test = _settings.Save();
+                    _settings.Save();
                     failed = false;
                 }
                 catch (IOException ex)

@@ -27,7 +27,7 @@ namespace JalvoTo.Commands
             var window = new PopupWindow(_viewFactory(), Properties.Resources.About, 
                 false, null, Properties.Resources.OK, null);
 
-            var dialogResult = this._windowService.ShowDialog(window);
+            this._windowService.ShowDialog(window);
         }
 
         public bool CanExecute(object parameter)

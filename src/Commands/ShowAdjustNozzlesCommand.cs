@@ -38,7 +38,7 @@ namespace JalvoTo.Commands
 
             // Each session starts from a zero offset, so the dialog begins from no adjustment.
             jalvoToViewModel.Calculation.FuelSystem.AdjustAllNozzlesOffset = 0;
-            var dialogResult = _windowService.ShowDialog(window);
+            _windowService.ShowDialog(window);
 
             // A previewed change that was not applied (a cancel) is backed out by negating the
             // offset and updating again; an unpreviewed one was never added.
@@ -61,8 +61,7 @@ namespace JalvoTo.Commands
             //Reset after window is closed
             jalvoToViewModel.Calculation.FuelSystem.AdjustAllNozzlesOffset = 0;
 
-            var trackingTask =
-                _windowService.FeatureTrackingService.TrackFeatureAsync(Features.NozzleOffsetAdjustment);
+            _windowService.FeatureTrackingService.TrackFeatureAsync(Features.NozzleOffsetAdjustment);
             // This is raised on every close, whatever the outcome, to undo the hide above.
             _mediator.RaiseEvent(FuelSystemPanelEventArgs.ShowHidingPanelEvent);
         }

@@ -31,9 +31,9 @@ namespace JalvoTo.Commands
             var window = new PopupWindow(new CompressionRatioCalculator(viewModel), Properties.Resources.CompressionRatioCalculator, 
                 false, null, Properties.Resources.OK, null);
 
-            var dialogResult = this._windowService.ShowDialog(window);
+            this._windowService.ShowDialog(window);
             // Use is recorded after the dialog closes, whatever it returned.
-            var trackingTask = _windowService.FeatureTrackingService.TrackFeatureAsync(Features.CompressionRatio);
+            _windowService.FeatureTrackingService.TrackFeatureAsync(Features.CompressionRatio);
         }
 
         public bool CanExecute(object parameter)

@@ -69,10 +69,9 @@ namespace JalvoTo.Commands
                     Calculation.FuelSystem.FlowOffset = null;
                 }
 
-                var trackingTask =
-                    _windowService.FeatureTrackingService.TrackFeatureAsync(Features.FlowOffsetAdjustment);
+                _windowService.FeatureTrackingService.TrackFeatureAsync(Features.FlowOffsetAdjustment);
                 // This runs on every save, with or without an override.
-                var calculationTask = Calculation.FuelSystem.CalculateAsync();
+                Calculation.FuelSystem.CalculateAsync();
             }
         }
 

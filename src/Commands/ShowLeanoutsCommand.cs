@@ -31,9 +31,9 @@ namespace JalvoTo.Commands
             var window = new PopupWindow(new LeanoutsView(viewModel), Properties.Resources.Leanouts,
                 false, null, Properties.Resources.OK, null);
 
-            var dialogResult = this._windowService.ShowDialog(window);
+            this._windowService.ShowDialog(window);
             // Use is recorded on every close, whether OK was pressed or not.
-            var trackingTask = _windowService.FeatureTrackingService.TrackFeatureAsync(Features.Leanouts);
+            _windowService.FeatureTrackingService.TrackFeatureAsync(Features.Leanouts);
         }
 
         public bool CanExecute(object parameter)

@@ -47,8 +47,8 @@ namespace JalvoTo.Commands
             _settings.Settings.UserPassphrase = viewModel.UserPassphrase;
             // The fuel system computes its second set of results at this RPM.
             _model.FuelSystem.CustomRpm = viewModel.CustomRpm;
-            var saved = _settings.Save();
-            var fireandforget = _windowService.FeatureTrackingService.TrackFeatureAsync(Features.SettingsSaved);
+            _settings.Save();
+            _windowService.FeatureTrackingService.TrackFeatureAsync(Features.SettingsSaved);
             _mediator.RaiseEvent(new SettingsChangedEventArgs());
         }
 

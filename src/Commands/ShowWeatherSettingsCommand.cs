@@ -49,7 +49,7 @@ namespace JalvoTo.Commands
             // values, so listeners fall back to the stored settings rather than the dialog's.
             if (dialogResult == true)
             {
-                var fireandforget = _windowService.FeatureTrackingService.TrackFeatureAsync(Features.WeatherStationSettingsSaved);
+                _windowService.FeatureTrackingService.TrackFeatureAsync(Features.WeatherStationSettingsSaved);
                 // An empty port name means no COM port was selected.
                 var newPort = string.Empty;
                 if (viewModel.SelectedComPort != null)

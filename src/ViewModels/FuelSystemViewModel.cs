@@ -79,7 +79,7 @@ namespace JalvoTo.ViewModels
 	    public void OnPropertyChanged(PropertyChangedEventArgs e)
         {
 	        base.OnPropertyChanged(e);
-            var t = _model.FuelSystem.CalculateAsync();
+            _model.FuelSystem.CalculateAsync();
         }
 
         public void Handle(FuelSystemPanelEventArgs eventArgs)
@@ -321,7 +321,7 @@ namespace JalvoTo.ViewModels
 				// current CustomRpm.
 				if (Calculation.FuelSystem.Use9000RPM)
 				{
-					var results = _windowService.ShowMessageBox("Please Note",
+					_windowService.ShowMessageBox("Please Note",
 					                                            $"Flow and pressure calculation will be based on {Calculation.FuelSystem.CustomRpm} RPM. If injector or primary manifold area inputs are user selected, you are required to manually set the correct pressure or flow in the 8000 RPM calulations.",
 					                                            MessageBoxButton.OK);
 				}
@@ -917,7 +917,7 @@ namespace JalvoTo.ViewModels
                         Boost9000 < 0.0 || Boost9000 > 100.00 :
                         value < 0.0 || value > 100.0)
                     {
-                        errMsg = "Pressure must be between 0 and 100 @" + (object)this.CustomRpm + " RPM";
+                        errMsg = "Pressure must be between 0 and 100 @" + CustomRpm + " RPM";
                     }
                     break;
                 case "Boost":

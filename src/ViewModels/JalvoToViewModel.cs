@@ -334,7 +334,7 @@ namespace JalvoTo.ViewModels
                 if (string.IsNullOrEmpty(Settings.Settings.SaveFolder))
                 {
                     Settings.Settings.SaveFolder = FileExtensions.GetDefaultSavePath();
-                    var saved = Settings.Save();
+                    Settings.Save();
                 }
 
                 if (MessageBox.Show(
@@ -362,7 +362,7 @@ namespace JalvoTo.ViewModels
                 // Cleared whichever answer was given, so the first-run question is asked only
                 // once.
                 Settings.Settings.IsFirstRun = false;
-                var savedAfterFirstRun = Settings.Save();
+                Settings.Save();
             }
             else
             {
@@ -387,7 +387,7 @@ namespace JalvoTo.ViewModels
                             {
                                 LoggingService.Logger.Log(LogLevel.Warn).Message(Resources.ERROR_FILE_CANNOT_BE_LOADED).Property(Resources.APPLICATION_FILENAME_PROPERTY, Filename).Write();
 
-                                var result = _windowService.ShowMessageBox(
+                                _windowService.ShowMessageBox(
                                     Resources.Application_Title, Resources.ERROR_FILE_CANNOT_BE_LOADED,
                                     MessageBoxButton.OK);
                             }

@@ -80,7 +80,7 @@ namespace JalvoTo.ViewModels
 		public new void OnPropertyChanged(PropertyChangedEventArgs e)
 		{
 			base.OnPropertyChanged(e);
-			var task = _model.FuelSystem.CalculateAsync();
+			_model.FuelSystem.CalculateAsync();
 		}
 
 		/// <summary>

@@ -24,7 +24,7 @@ namespace JalvoTo.Views
         /// </summary>
         private void Nozzle_OnSourceUpdated(object sender, DataTransferEventArgs e)
         {
-            var t = ((JalvoToViewModel)DataContext).Calculation.FuelSystem.CalculateAsync();
+            ((JalvoToViewModel)DataContext).Calculation.FuelSystem.CalculateAsync();
         }
     }
 }

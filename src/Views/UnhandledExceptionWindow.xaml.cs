@@ -86,16 +86,16 @@ namespace JalvoTo.Views
 
                             if (response)
                             {
-                                var result = MessageBox.Show(Properties.Resources.ErrorDetailSubmittedSuccessfully, Properties.Resources.Contact_Us, MessageBoxButton.OK);
+                                MessageBox.Show(Properties.Resources.ErrorDetailSubmittedSuccessfully, Properties.Resources.Contact_Us, MessageBoxButton.OK);
                             }
                             else
                             {
-                                var result = MessageBox.Show(Properties.Resources.ErrorDetailSubmitFailed, Properties.Resources.FunctionServer, MessageBoxButton.OK);
+                                MessageBox.Show(Properties.Resources.ErrorDetailSubmitFailed, Properties.Resources.FunctionServer, MessageBoxButton.OK);
                             }
                         }
                         catch (Exception)
                         {
-                            var result = MessageBox.Show(Properties.Resources.ErrorDetailSubmitFailed2, Properties.Resources.FunctionServer, MessageBoxButton.OK);
+                            MessageBox.Show(Properties.Resources.ErrorDetailSubmitFailed2, Properties.Resources.FunctionServer, MessageBoxButton.OK);
                         }
                     });
 

@@ -41,7 +41,7 @@ namespace JalvoTo.Service.Notification
             _hubConnection.Closed += _hubConnection_Closed;
             _hubConnection.Error += _hubConnection_Error;
 
-            var subscription = _hubProxy.On<string>("SubscribeJalvoTo", OnSubscribe);
+            _hubProxy.On<string>("SubscribeJalvoTo", OnSubscribe);
             // The counter is static, so each new service resets the total for every reader of
             // NumberOfMessages.
             _counter = 0;

@@ -356,7 +356,7 @@ namespace JalvoTo.ViewModels.Tools
 
             if (value > maximumFuelPressure)
             {
-                var result = _windowService.ShowMessageBox("Warrning", $"Time to install larger injectors, 30 PSI of fuelpressure headroom is wise, {maximumFuelPressure} PSI is the maximum for your test fuelpump", System.Windows.MessageBoxButton.OK);
+                _windowService.ShowMessageBox("Warrning", $"Time to install larger injectors, 30 PSI of fuelpressure headroom is wise, {maximumFuelPressure} PSI is the maximum for your test fuelpump", System.Windows.MessageBoxButton.OK);
             }
             else
             {

@@ -187,7 +187,7 @@ namespace JalvoTo
 					cfg.LifetimeSupervisor = new TimeAndCountBasedLifetimeSupervisor(TimeSpan.FromSeconds(10.0), MaximumNotificationCount.FromCount(5));
 					cfg.Dispatcher = Application.Current.Dispatcher;
 				});
-			}).Named<Notifier>("timebased").Named<Notifier>("notifiers.weather").SingleInstance();
+			}).Named<Notifier>(TimeBasedNotifierKey).Named<Notifier>("notifiers.weather").SingleInstance();
 			pBuilder.Register(delegate (IComponentContext c)
 			{
 				return new Notifier(delegate (NotifierConfiguration cfg)
@@ -198,7 +198,7 @@ namespace JalvoTo
 					cfg.LifetimeSupervisor = new CountBasedLifetimeSupervisor(MaximumNotificationCount.FromCount(5));
 					cfg.Dispatcher = Application.Current.Dispatcher;
 				});
-			}).Named<Notifier>("userdismissable").SingleInstance();
+			}).Named<Notifier>(UserDismissableNotifierKey).SingleInstance();
 		}
 
 		private void RegisterSystem(ContainerBuilder pBuilder)

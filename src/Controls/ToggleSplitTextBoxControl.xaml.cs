@@ -17,8 +17,8 @@ namespace JalvoTo.Controls
                 content.DataContext = this;                                  
         }
 
-        public new static readonly DependencyProperty HasCustomOffsetProperty = DependencyProperty.Register("HasCustomOffset", typeof(bool), typeof(ToggleSplitControl));
-        public new bool HasCustomOffset
+        public static readonly DependencyProperty HasCustomOffsetProperty = DependencyProperty.Register("HasCustomOffset", typeof(bool), typeof(ToggleSplitControl));
+        public bool HasCustomOffset
         {
             get { return (bool)GetValue(HasCustomOffsetProperty); }
             set { SetValue(HasCustomOffsetProperty, value); }

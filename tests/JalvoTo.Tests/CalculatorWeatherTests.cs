@@ -6,7 +6,7 @@ namespace JalvoTo.Tests
 {
     public class CalculatorWeatherTests
     {
-        // Worked by hand from design.md. 77 °F (25 °C), 50 %, 29.92 inHg: Es = 31.675 hPa, E = 15.837 hPa,
+        // Worked by hand. 77 °F (25 °C), 50 %, 29.92 inHg: Es = 31.675 hPa, E = 15.837 hPa,
         // P = 1013.208 hPa, air 1.17685 kg/m³. 10 °C, 80 %, 5000 ft: P = 24.8961 inHg = 843.079 hPa,
         // E = 9.8231 hPa, air 1.03268 kg/m³.
         [Fact]
